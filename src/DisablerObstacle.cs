@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class DisablerObstacle : MonoBehaviour
+{
+	private void OnTriggerEnter(Collider other)
+	{
+		if (other.transform.CompareTag("Ostacolo") && other.transform.parent == null)
+		{
+			other.gameObject.SetActive(false);
+		}
+
+	}
+
+	private void OnColliderEnter(Collision other)
+	{
+		if (other.transform.CompareTag("Ostacolo") && other.transform.parent == null)
+		{
+			other.gameObject.SetActive(false);
+		}
+	}
+}
