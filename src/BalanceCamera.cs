@@ -1,5 +1,4 @@
 using System;
-using Com.MidaTo.Graphics.Animation;
 using Com.MidaTo.Math;
 using UnityEngine;
 using Random = UnityEngine.Random;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using Com.MidaTo.Engine.Input;
 using Com.MidaTo.Graphics.UI;
 using Com.MidaTo.Math;
 

@@ -78,16 +78,16 @@ public class ChallengeDisplay : MonoBehaviour
 
         bool finished = false;
         // If User.id and winner_id are both 0, this branch counts the challenge as won.
-        if ((User.id == challenge.winner_id))
+        if ((NetworkManager.User.id == challenge.winner_id))
         {
             finished = true;
             SetImage(challengeStateImage, Resources.Load("Sprites/ChallengePanel/challange_panel_win", typeof(Sprite)) as Sprite);
         }
-        else if (challenge.winner_id != 0 && challenge.winner_id != User.id) {
+        else if (challenge.winner_id != 0 && challenge.winner_id != NetworkManager.User.id) {
             finished = true;
             SetImage(challengeStateImage, Resources.Load("Sprites/ChallengePanel/challange_panel_lose", typeof(Sprite)) as Sprite);
         }
-        if (User.id == 0)
+        if (NetworkManager.User.id == 0)
         {
             // Destroy takes effect at the end of the frame, so the rest of this method still runs
             // on the row.
@@ -110,7 +110,7 @@ public class ChallengeDisplay : MonoBehaviour
         
         // n0 formats with group separators and no decimals, so 12345 becomes 12,345 under an
         // English culture.
-        yourScoreText.text = challenge.challenger.id == User.id ? challenge.challenger_score.ToString("n0") : challenge.rival_score.ToString("n0");
+        yourScoreText.text = challenge.challenger.id == NetworkManager.User.id ? challenge.challenger_score.ToString("n0") : challenge.rival_score.ToString("n0");
         challangerScoreText.text = challenge.challenger.nickname;
         rivalScoreText.text = challenge.rival.nickname;
         // While the rival has neither score nor money, the coin badge depends on the challenger's
@@ -118,14 +118,14 @@ public class ChallengeDisplay : MonoBehaviour
         // nonzero and differs from User.leaderboard.
         if (challenge.rival_score == 0 && challenge.rival_money == 0)
         {
-            if(challenge.challenger_leaderboard != 0 && challenge.challenger_leaderboard != User.leaderboard)
+            if(challenge.challenger_leaderboard != 0 && challenge.challenger_leaderboard != NetworkManager.User.leaderboard)
                 challangeCoinText.transform.parent.gameObject.SetActive(true);
             else
                 challangeCoinText.transform.parent.gameObject.SetActive(false);
         }
         else
         {
-            if (challenge.rival_leaderboard != 0 && challenge.rival_leaderboard != User.leaderboard)
+            if (challenge.rival_leaderboard != 0 && challenge.rival_leaderboard != NetworkManager.User.leaderboard)
                 challangeCoinText.transform.parent.gameObject.SetActive(true);
             else
                 challangeCoinText.transform.parent.gameObject.SetActive(false);
@@ -185,7 +185,7 @@ public class ChallengeDisplay : MonoBehaviour
         {
             // Picks the opponent's value: the rival's when the user is the challenger, otherwise
             // the challenger's.
-            int leaderboardId = challenge.challenger_id == User.id ? challenge.rival_leaderboard : challenge.challenger_leaderboard;
+            int leaderboardId = challenge.challenger_id == NetworkManager.User.id ? challenge.rival_leaderboard : challenge.challenger_leaderboard;
             int entry = FindEntryBinarySearch(Leaderboard.leaderboard, (leaderboardId));
 
             if (entry != -1)

@@ -139,10 +139,11 @@ public enum Tile
 }
 
 [Serializable]
-public struct User2
+public struct User
 {
     public int id;
     public string nickname;
+    public string avatar;
     public string last_login;
     public string device_id;
     public int leaderboard;

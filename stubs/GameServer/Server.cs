@@ -9,7 +9,11 @@
  *   gets DrawPoints; the points given are kept in challenger_leaderboard and rival_leaderboard;
  * - a score posted by a player who has already played, or to a closed or declined challenge,
  *   changes nothing and the challenge is answered as it is;
- * - declined challenges are in neither list; both lists are newest first.
+ * - declined challenges are in neither list; both lists are newest first;
+ * - either player may delete a challenge (POST challenges/{id}/delete): it is gone for both, and a
+ *   new challenge takes the highest id + 1, so no id is reused;
+ * - POST profile/minigames keeps the minigames of my completed daily challenges, as the game sends
+ *   them (complete_minigames), and answers them.
  */
 using System;
 using System.Collections.Generic;
@@ -155,6 +159,11 @@ namespace GameServer
                     .Select(AsUser).ToArray();
                 return Answer(found, out body);
             }
+            if (route == "POST profile" && path.Length == 2 && path[1] == "minigames")
+            {
+                me.complete_minigames = form["complete_minigames"] ?? "";
+                return Answer(new Dictionary<string, string> { { "complete_minigames", me.complete_minigames } }, out body);
+            }
             if (path[0] != "challenges")
             {
                 body = "Not found";
@@ -175,12 +184,14 @@ namespace GameServer
             Challenge challenge = path.Length >= 2 && int.TryParse(path[1], out int id)
                 ? challenges.FirstOrDefault(c => c.id == id && (c.challenger_id == me.id || c.rival_id == me.id))
                 : null;
-            if (challenge == null || req.HttpMethod != "POST" || path.Length > 3 || (path.Length == 3 && path[2] != "decline"))
+            if (challenge == null || req.HttpMethod != "POST" || path.Length > 3 || (path.Length == 3 && path[2] != "decline" && path[2] != "delete"))
             {
                 body = "Sfida non trovata";
                 return 404;
             }
-            if (path.Length == 3)
+            if (path.Length == 3 && path[2] == "delete")
+                challenges.Remove(challenge);
+            else if (path.Length == 3)
             {
                 if (OpenStates.Contains(challenge.state))
                     Touch(challenge, "declined");
@@ -212,7 +223,7 @@ namespace GameServer
             }
             var c = new Challenge
             {
-                id = challenges.Count + 1,
+                id = challenges.Select(x => x.id).DefaultIfEmpty().Max() + 1,
                 seed = int.Parse(form["seed"] ?? "0"),
                 challenger_id = me.id,
                 rival_id = rival.id,
@@ -306,6 +317,7 @@ namespace GameServer
     class Account : User
     {
         public string token;
+        public string complete_minigames;
     }
 
     class Challenge

@@ -46,6 +46,8 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public bool applyRootMotion;
+        /// <summary>No clip moves anything here: root motion is always zero.</summary>
+        public Vector3 deltaPosition { get { return Vector3.zero; } }
         public Dictionary<int, object> parameters = new Dictionary<int, object>();
         public string state;
         public float stateLength = 1f;
@@ -72,6 +74,12 @@ namespace UnityEngine
         public bool GetBool(int id) { return Get<bool>(id); }
         public void SetFloat(string name, float value) { parameters[StringToHash(name)] = value; }
         public void SetFloat(int id, float value) { parameters[id] = value; }
+        /// <summary>Moves the parameter towards the value, a dampTime-th of the way per second.</summary>
+        public void SetFloat(int id, float value, float dampTime, float deltaTime)
+        {
+            float current = Get<float>(id);
+            parameters[id] = dampTime <= 0f ? value : current + (value - current) * Mathf.Clamp01(deltaTime / dampTime);
+        }
         public float GetFloat(string name) { return Get<float>(StringToHash(name)); }
         public float GetFloat(int id) { return Get<float>(id); }
         public void SetInteger(string name, int value) { parameters[StringToHash(name)] = value; }

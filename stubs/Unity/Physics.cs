@@ -38,6 +38,7 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) { return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) { return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = -5) { hitInfo = default(RaycastHit); return false; }
+        public static bool Raycast(Ray ray, float maxDistance, int layerMask) { return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default(RaycastHit); return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default(RaycastHit); return false; }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default(RaycastHit); return false; }
@@ -111,6 +112,12 @@ namespace UnityEngine
     }
     public class MeshCollider : Collider { }
 
+    public struct ContactPoint
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+    }
+
     /// <summary>What the host hands to OnCollisionEnter: the other collider, its objects.</summary>
     public class Collision
     {
@@ -122,5 +129,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject != null ? gameObject.transform : null; } }
         public Rigidbody rigidbody { get { return gameObject != null ? gameObject.GetComponent<Rigidbody>() : null; } }
         public Vector3 relativeVelocity { get; set; }
+        public ContactPoint[] contacts { get; set; } = new ContactPoint[0];
     }
 }

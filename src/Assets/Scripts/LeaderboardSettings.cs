@@ -1,0 +1,10 @@
+using System;
+
+namespace Assets.Scripts
+{
+    [Serializable]
+    public class LeaderboardSettings
+    {
+        public int difficultIndex;
+    }
+}

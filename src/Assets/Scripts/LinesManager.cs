@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Assets.Scripts
+{
+    public class LinesManager : MonoBehaviour
+    {
+        public int numLines;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Assets.Scripts
+{
+    public class PlayerManager : ManagerSingletone<PlayerManager>
+    {
+        public PlayerState playerState;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts
+{
+    public enum SceneState
+    {
+        None = 0,
+        Home = 1,
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Assets.Scripts
+{
+    [Serializable]
+    public class SettingsData
+    {
+        public LeaderboardSettings leaderboard;
+    }
+}

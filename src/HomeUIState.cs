@@ -1,0 +1,4 @@
+public enum HomeUIState
+{
+    Singleplayer = 0,
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UserInfoManager : ManagerSingletone<UserInfoManager>
+{
+    public UserInfo user = new UserInfo();
+}

@@ -1,0 +1,37 @@
+/*
+ * What every test shares: the engine stand-in is one process-wide state, so tests run one at a
+ * time, each from a fresh StandIn.Reset(); Online starts a server stand-in on a free port and
+ * points the game's ServerURL at it.
+ */
+using System;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public abstract class GameTest : IDisposable
+{
+    protected GameTest()
+    {
+        StandIn.Reset();
+        StandIn.Echo = false;
+    }
+
+    public virtual void Dispose() { }
+}
+
+/// <summary>A test that talks to the game's server stand-in, with a stored token of one of its users.</summary>
+public abstract class OnlineTest : GameTest
+{
+    protected readonly GameServer.Server Server = new GameServer.Server();
+
+    protected OnlineTest()
+    {
+        Server.Start();
+        StandIn.RemoteSettings["ServerURL"] = Server.Url;
+    }
+
+    protected static void SignIn(string token) { PlayerPrefs.SetString("Token", token); }
+
+    public override void Dispose() { Server.Stop(); }
+}
