@@ -9,6 +9,7 @@ public class LoadingManager : MonoBehaviour
     SceneLoader loader;
     void Start()
     {
+        loader = GetComponent<SceneLoader>();
         loader.LoadScene("infiniteRunnerDalletia");
     }
 }

@@ -9,7 +9,7 @@ public class ServerAPI : MonoBehaviour
 
     public GameObject login_Pnl;
 
-    string server_Link;
+    string server_Link = string.Empty;
 
     private void Awake()
     {

@@ -160,8 +160,9 @@ namespace UnityEngine
         public bool enabled { get { return enabledValue; } set { enabledValue = value; } }
         public Material sharedMaterial;
         public Material[] sharedMaterials = new Material[0];
-        public int lightmapIndex = -1;
-        public Vector4 lightmapScaleOffset = new Vector4(1, 1, 0, 0);
+        // Baked lighting is not carried by Instantiate: a copy starts unlit.
+        [NonSerialized] public int lightmapIndex = -1;
+        [NonSerialized] public Vector4 lightmapScaleOffset = new Vector4(1, 1, 0, 0);
         public bool isVisible { get { return enabledValue && gameObject.activeInHierarchy; } }
         /// <summary>Like Unity, reading material gives this renderer its own copy.</summary>
         public Material material

@@ -42,7 +42,15 @@ namespace UnityEngine.SceneManagement
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Scenes.Request(sceneBuildIndex, new AsyncOperation()); }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
 
-        internal static void RaiseLoaded(Scene s) { sceneLoaded?.Invoke(s, LoadSceneMode.Single); }
+        internal static void RaiseLoaded(Scene s)
+        {
+            if (sceneLoaded == null) return;
+            foreach (UnityAction<Scene, LoadSceneMode> handler in sceneLoaded.GetInvocationList())
+            {
+                try { handler(s, LoadSceneMode.Single); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+        }
         internal static void RaiseUnloaded(Scene s) { sceneUnloaded?.Invoke(s); }
         internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; }
     }

@@ -5,6 +5,7 @@
  */
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -18,6 +19,22 @@ public abstract class GameTest : IDisposable
     }
 
     public virtual void Dispose() { }
+
+    /// <summary>The game's start: scene 0, then the home once SceneLoader's wait is over.</summary>
+    protected static void StartGame()
+    {
+        Example.Scenes.Register();
+        SceneManager.LoadScene(0);
+        Assert.True(StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "infiniteRunnerDalletia", 10f));
+    }
+
+    /// <summary>From the home, a scene opened through the Loading scene, as the game opens the challenges.</summary>
+    protected static void OpenScene(string scene)
+    {
+        StartGame();
+        SceneController.instance.Loading(scene);
+        Assert.True(StandIn.RunUntil(() => SceneManager.GetActiveScene().name == scene, 10f));
+    }
 }
 
 /// <summary>A test that talks to the game's server stand-in, with a stored token of one of its users.</summary>

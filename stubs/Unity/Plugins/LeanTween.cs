@@ -133,7 +133,8 @@ public static class LeanTween
             if (!d.started) d.Begin();
             d.passed += dt;
             float ratio = d.time <= 0f ? 1f : Mathf.Clamp01(d.passed / d.time);
-            d.Apply(d.direction > 0 ? ratio : 1f - ratio);
+            try { d.Apply(d.direction > 0 ? ratio : 1f - ratio); }
+            catch (Exception e) { Debug.LogException(e); tweens.Remove(d); continue; }
             dt = Time.deltaTime;
             if (ratio < 1f) continue;
             if (d.loopCount != 0)
@@ -144,7 +145,8 @@ public static class LeanTween
                 if (d.loopCount != 0) continue;
             }
             tweens.Remove(d);
-            d.onComplete?.Invoke();
+            try { d.onComplete?.Invoke(); }
+            catch (Exception e) { Debug.LogException(e); }
         }
     }
 
