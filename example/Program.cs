@@ -14,7 +14,7 @@ namespace Example
     {
         public static int Main(string[] args)
         {
-            StandIn.Echo = false;
+            StandIn.Echo = Environment.GetEnvironmentVariable("ECHO") != null;
             Scenes.Register();
             SceneManager.LoadScene(0);
             if (!StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "infiniteRunnerDalletia", 10f))

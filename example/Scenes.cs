@@ -32,10 +32,10 @@ namespace Example
             Add<ServerAPI>("ServerAPI");
 
             var audio = Add<AudioManager>("AudioManager");
-            audio.background_AudioSource = Add<AudioSource>("Background", audio.transform);
-            audio.player_AudioSource = Add<AudioSource>("Player", audio.transform);
-            audio.coin_AudioSource = Add<AudioSource>("Coin", audio.transform);
-            audio.environment_AudioSource = Add<AudioSource>("Environment", audio.transform);
+            audio.background_AudioSource = Add<AudioSource>("BackgroundSource", audio.transform);
+            audio.player_AudioSource = Add<AudioSource>("PlayerSource", audio.transform);
+            audio.coin_AudioSource = Add<AudioSource>("CoinSource", audio.transform);
+            audio.environment_AudioSource = Add<AudioSource>("EnvironmentSource", audio.transform);
 
             var alert = Add<AlertManager>("AlertManager");
             alert.gameObject.AddComponent<Canvas>();

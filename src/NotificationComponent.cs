@@ -12,6 +12,6 @@ public class NotificationComponent : MonoBehaviour
 
 	void OnDisable()
 	{
-		
+		pool.DisableObject(this.gameObject);
 	}
 }

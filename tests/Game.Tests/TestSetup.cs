@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
         Example.Scenes.Register();
         SceneManager.LoadScene(0);
         Assert.True(StandIn.RunUntil(() => SceneManager.GetActiveScene().name == "infiniteRunnerDalletia", 10f));
+        StandIn.Step();
     }
 
     /// <summary>From the home, a scene opened through the Loading scene, as the game opens the challenges.</summary>
@@ -34,6 +35,7 @@ public abstract class GameTest : IDisposable
         StartGame();
         SceneController.instance.Loading(scene);
         Assert.True(StandIn.RunUntil(() => SceneManager.GetActiveScene().name == scene, 10f));
+        StandIn.Step();
     }
 }
 

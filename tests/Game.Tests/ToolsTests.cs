@@ -66,8 +66,8 @@ public class ToolsTests : GameTest
     {
         foreach (Func<GameObject> next in Poolers(Prefab("Ball", typeof(ProjectionRenderer), typeof(SkinnedMeshRenderer))))
         {
-            GameObject first = Serve(next), second = Serve(next);
-            Assert.NotSame(first, second);
+            GameObject first = Serve(next), grown = Serve(next);
+            Assert.True(grown && grown != first);
             first.SetActive(false);
             Assert.Same(first, Serve(next));
         }
