@@ -331,7 +331,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
                     if (IsEngineType(t) || ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && Serializable(f.FieldType))) list.Add(f);
                 }
             return cache[type] = list.ToArray();
