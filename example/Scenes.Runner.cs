@@ -218,8 +218,8 @@ namespace Example
             search.nickname1 = Text("Nickname1", search.matchUI.transform);
             search.nickname2 = Text("Nickname2", search.matchUI.transform);
             Button("Back", search.matchUI.transform, search.ReturnMultiplayerMenu);
-            multiplayer.newMatch_Btn = Button("NewMatch", multiplayer.transform, () => search.gameObject.SetActive(true));
-            Button("Play", search.matchUI.transform, () => gm.Riavvia(2));
+            multiplayer.newMatch_Btn = Button("NewMatch", multiplayer.transform, multiplayer.CreateMatchMultiplayer);
+            Button("RandomRival", multiplayer.transform, () => search.gameObject.SetActive(true));
 
             var find = Add<FindUserScript>("FindUser", canvas, false);
             find.nicknameToFind = Add<InputField>("Nickname", find.transform);
@@ -286,7 +286,8 @@ namespace Example
             pausa.countdown = Many(3, i => Go("Countdown" + (i + 1), pausa.transform, false));
             Button("Riprendi", pausa.buttons.transform, pausa.Riprendi);
             Button("Esci", pausa.buttons.transform, () => gm.Riavvia(1));
-            Settings("SettingsInPlay", pausa.buttons.transform, true, menu.login_Pnl);
+            SettingsMenu inPlay = Settings("SettingsInPlay", pausa.buttons.transform, true, menu.login_Pnl);
+            Button("OpenSettings", pausa.buttons.transform, () => inPlay.gameObject.SetActive(true));
 
             // Game over: single player, rewards, and the multiplayer result.
             var score = Add<ScoreManager>("GameOver", canvas, false);

@@ -87,6 +87,7 @@ public class MultiplayerMenu : MonoBehaviour {
             if (localChallenge.Length > 0)
             {
                 Array.Resize<Challenge>(ref localChallenge, localChallenge.Length - 1);
+                PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson<Challenge>(localChallenge));
                 LoadLastChallengeToServer();
             }
             else

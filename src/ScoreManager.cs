@@ -137,6 +137,7 @@ public class ScoreManager : MonoBehaviour
 
     public void ReloadScene()
     {
+        SaveChallengeLocal();
         SceneController.instance.ReloadScene(MatchType.MultiplayerHome);
     }
 
@@ -178,6 +179,7 @@ public class ScoreManager : MonoBehaviour
 		Challenge c;
 		c = new Challenge();
 		c.id = SceneController.instance.id_match.Value;
+		c.challenger_score = score;
 		newLocalArray[newLocalArray.Length - 1] = c;
 		PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson(newLocalArray));
 	}

@@ -426,6 +426,8 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             logs.Clear(); urls.Clear(); remote.Clear(); resources.Clear();
             InternetReachable = true;
+            Application.quitRequested = false;
+            OneSignal.Reset();
         }
 
         public static void AddScene(string name, Action layout) { Scenes.Register(name, layout); }

@@ -30,7 +30,7 @@ namespace UnityEngine
         public static string dataPath { get { return Path.Combine(AppContext.BaseDirectory, "Assets"); } }
         public static string persistentDataPath { get { return PlayerPrefs.folder; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
         public static void OpenURL(string url) { StandIn.urls.Add(url); Console.WriteLine("[OpenURL] " + url); }
         public static void Quit() { quitRequested = true; Console.WriteLine("[Quit]"); }
     }
