@@ -142,7 +142,7 @@ public class ScrollingImage : MonoBehaviour
         }
         else //y < absoluteMinPos, >= minPos - goodSize
         {
-            return outcome = GestureOutcome.Wrong;
+            return outcome = GestureOutcome.Perfect;
         }
     }
 }
