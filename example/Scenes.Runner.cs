@@ -367,6 +367,7 @@ namespace Example
             var door = doors.gameObject.AddComponent<DoorObstacle>();
             door.wall1 = Go("Wall1", doors.transform, new Vector3(-3f, 0f, 0f));
             door.wall2 = Go("Wall2", doors.transform, new Vector3(3f, 0f, 0f));
+            Box(Go("DoorCollider", doors.transform, true, "Ostacolo"), new Vector3(3f, 3f, 1f), true);
             GameObject selfie = Pickup("Seflie_Debuff", PowerUp.Selfie, prefabs);
             selfie.GetComponent<PowerUpController>().isDebuff = true;
             return new[]
@@ -376,8 +377,8 @@ namespace Example
                 Obstacle("Sedia", prefabs, ObstacleType.Hit, new Vector3(1.2f, 1f, 0.8f), true).gameObject,
                 Obstacle("sedie impilate", prefabs, ObstacleType.DeadTrigger, new Vector3(1.2f, 2f, 1f), true).gameObject,
                 cart.gameObject,
-                Obstacle("ArmadiettoApertoSinistra", prefabs, ObstacleType.ApriArmadietto, new Vector3(1f, 2f, 1f), true).gameObject,
-                Obstacle("ArmadiettoApertoDestra", prefabs, ObstacleType.ApriArmadietto, new Vector3(1f, 2f, 1f), true).gameObject,
+                Obstacle("ArmadiettoApertoSinistra_Prefab", prefabs, ObstacleType.ApriArmadietto, new Vector3(1f, 2f, 1f), true).gameObject,
+                Obstacle("ArmadiettoApertoDestra_Prefab", prefabs, ObstacleType.ApriArmadietto, new Vector3(1f, 2f, 1f), true).gameObject,
                 Obstacle("MasterMind", prefabs, ObstacleType.Ground, new Vector3(2.5f, 1f, 6f), false).gameObject,
                 doors.gameObject,
                 selfie,
@@ -390,8 +391,8 @@ namespace Example
             string[][] markers =
             {
                 new[] { "banco(Clone)", "Sedia(Clone)", "puntoMG_Prefab(Clone)", "cattedra(Clone)", "Seflie_Debuff(Clone)" },
-                new[] { "carrello pulizie(Clone)", "ArmadiettoApertoSinistra(Clone)", "puntoMG_Prefab(Clone)", "sedie impilate(Clone)", "MasterMind(Clone)" },
-                new[] { "ArmadiettoApertoDestra(Clone)", "puntoMG_Prefab(Clone)", "banco(Clone)", "Sedia(Clone)", "puntoMG_Prefab(Clone)" },
+                new[] { "carrello pulizie(Clone)", "ArmadiettoApertoSinistra_Prefab(Clone)", "puntoMG_Prefab(Clone)", "sedie impilate(Clone)", "MasterMind(Clone)" },
+                new[] { "ArmadiettoApertoDestra_Prefab(Clone)", "puntoMG_Prefab(Clone)", "banco(Clone)", "Sedia(Clone)", "puntoMG_Prefab(Clone)" },
                 new[] { "puntoMG_Prefab(Clone)", "OstacoloPorteBagno(Clone)", "puntoMG_Prefab(Clone)", "Sedia(Clone)" },
             };
             string[] names = { "OstacoliA", "OstacoliB", "OstacoliC", "OstacoliBagno" };
@@ -433,7 +434,7 @@ namespace Example
             Obstacle("bancone", tiles[2].transform, ObstacleType.DeadCollider, new Vector3(1.5f, 1.2f, 6f), false).transform.localPosition = new Vector3(4.5f, 0f, 12f);
             Obstacle("sgabello", tiles[2].transform, ObstacleType.Sgabello, new Vector3(0.6f, 0.8f, 0.6f), false).transform.localPosition = new Vector3(3f, 0f, 20f);
             Go("Macchinetta", tiles[2].transform).AddComponent<PlaySound>().sound = Clip("caffe");
-            GameObject trolley = Go("CarrelloBar", tiles[2].transform, new Vector3(-4.5f, 0f, 25f));
+            GameObject trolley = Go("CarrelloBar", tiles[2].transform, new Vector3(-3f, 0f, 25f));
             Box(trolley, new Vector3(1f, 1.2f, 1.5f), false);
             trolley.AddComponent<Animation>();
             trolley.AddComponent<DeadScript>();
