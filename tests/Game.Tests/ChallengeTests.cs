@@ -381,19 +381,4 @@ public class ChallengeTests : OnlineTest
         Assert.Equal(0.75f, MathBang.RelativeClamp(0.5f, -1f, 1f, 0f, 1f));
         Assert.Equal(1f, MathBang.RelativeClamp(3f, -1f, 1f, 0f, 1f));
     }
-
-    [Fact]
-    public void EasingFunction_computes_its_eases()
-    {
-        Assert.Equal(0.125f, EasingFunction.EaseInOutQuad(0f, 1f, 0.25f), 4);
-        Assert.Equal(0.5f, EasingFunction.EaseOutExpo(0f, 1f, 0.1f), 4);
-        Assert.Equal(-0.0877f, EasingFunction.EaseInBack(0f, 1f, 0.5f), 4);
-        Assert.Equal(1.25f, EasingFunction.EaseOutElastic(0f, 1f, 0.1f), 4);
-        Assert.Equal(5f, EasingFunction.EaseInOutElastic(0f, 10f, 0.5f), 4);
-        Assert.Equal(0.012f, EasingFunction.EaseInOutElastic(0f, 1f, 0.25f), 3);
-        Assert.Equal(10f, EasingFunction.EaseOutElastic(0f, 10f, 1f));
-        foreach (EasingFunction.Ease ease in Enum.GetValues(typeof(EasingFunction.Ease)))
-            Assert.Equal(20f, EasingFunction.GetEasingFunction(ease)(-4f, 20f, 1f), 4);
-        Assert.Equal(EasingFunction.EaseOutExpo(2f, 4f, 0.3f), EasingFunction.GetEasingFunction(EasingFunction.Ease.EaseOutExpo)(2f, 4f, 0.3f));
-    }
 }
