@@ -1,8 +1,8 @@
 /*
  * A challenge played from the home as its player would: it opens through SceneController.Loading, so
- * the Loading scene runs first, goes through the tutorial panels and plays to the finish screen. The
- * run does the engine's part where physics would decide: the ray that finds the pump or the egg under
- * the finger, and the egg's collisions.
+ * the Loading scene runs first, goes through the tutorial panels and plays to the finish screen. It
+ * touches the screen where the pump or the egg on the spoon shows, and does the engine's part for
+ * the egg's collisions.
  */
 using System;
 using System.Linq;
@@ -24,7 +24,7 @@ namespace Example
             var challenge = Object.FindObjectOfType<TimedChallenge>();
             var tutorial = Object.FindObjectOfType<TutorialManager>();
             Action play = challenge is BallChallenge ball ? Inflating(ball) : challenge is DanceChallenge ? Dancing : challenge is BalanceChallenge balance ? Balancing(balance) : Throwing((EggChallenge)challenge);
-            if (!StandIn.RunUntil(() => { Tutorial(tutorial); play(); return challenge.finishScreen.activeSelf; }, 120f)) return Show.Fail("no finish screen");
+            if (!StandIn.RunUntil(() => { Tutorial(tutorial); play(); return challenge.finishScreen.activeSelf; }, 240f)) return Show.Fail("no finish screen");
             StandIn.RunFor(8f);
             Show.Screen(scene + " finish");
             Show.Prefs(scene + "Level", scene + "Experience", scene + "Record", scene + "ExpCache");
@@ -64,15 +64,14 @@ namespace Example
             {
                 if (ball.pressureGame.panel.gameObject.activeSelf) calm = 0;
                 if (Centred(ball.pressureGame.handle, ball.pressureGame.pressureBar)) StandIn.Tap(Centre);
-                else if (++calm > 40 && calm % 5 == 0 && ball.timeLeft > 0 && !Tutoring()) Pump(ball);
+                else if (++calm > 40 && calm % 5 == 0 && ball.timeLeft > 0 && !Tutoring()) Pump();
             };
         }
 
-        /// <summary>A tap on the pump: the ray finds it, so the challenge inflates.</summary>
-        public static void Pump(BallChallenge ball)
+        /// <summary>A tap on the pump where the screen shows it; the challenge's ray finds it on the next frame.</summary>
+        public static void Pump()
         {
             StandIn.Tap(Camera.main.WorldToScreenPoint(GameObject.FindGameObjectWithTag("Pump").transform.position));
-            ball.Inflate();
         }
 
         static Vector2 Direction(DanceMove move) { return new[] { Vector2.up, Vector2.down, Vector2.right, Vector2.left }[(int)move]; }
@@ -122,13 +121,12 @@ namespace Example
             };
         }
 
-        /// <summary>A drag back from the spoon and its release: the ray finds the egg under the finger.</summary>
+        /// <summary>A drag back from the spoon and its release: the challenge's ray finds the egg under the finger.</summary>
         public static Egg Throw(EggChallenge challenge)
         {
             Vector2 spoon = challenge.cam.WorldToScreenPoint(challenge.origin.position);
             StandIn.Touch(spoon, TouchPhase.Began);
             StandIn.Step();
-            challenge.RecordBeginInput(spoon);
             StandIn.Touch(spoon + Vector2.down * 200f, TouchPhase.Moved);
             StandIn.Touch(spoon + Vector2.down * 200f, TouchPhase.Ended);
             StandIn.Step(2);

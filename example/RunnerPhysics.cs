@@ -2,9 +2,10 @@
  * The engine's part the stand-in leaves to the host in the runner: it moves the player and the
  * preside by their rigidbodies' velocity and gravity, holds them on the floor, reports the
  * triggers and collisions between the player's capsule and what it overlaps (colliders taken as
- * axis-aligned boxes) with OnTriggerEnter/Stay/Exit and OnCollisionEnter, and plays the animator
+ * their world bounds) with OnTriggerEnter/Stay/Exit and OnCollisionEnter, and plays the animator
  * states the scripts wait for: a jump trigger enters the Jump state (JumpBehaviour), a slide
- * trigger the Slide state, whose clip lowers the capsule for 0.8 seconds.
+ * trigger the Slide state, whose clip lowers the capsule for 0.8 seconds and raises it again in
+ * its last tenth of a second, before the Run state.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -59,34 +60,24 @@ namespace Example
                 animator.SetFloat("m_capsuleCenter", -0.4f);
                 slideLeft = 0.8f;
             }
-            if (slideLeft > 0f && (slideLeft -= dt) <= 0f)
+            if (slideLeft <= 0f) return;
+            slideLeft -= dt;
+            if (slideLeft <= 0.1f)
             {
-                animator.Play("Run");
                 animator.SetFloat("m_capsuleHeight", 0f);
                 animator.SetFloat("m_capsuleCenter", 0f);
             }
-        }
-
-        static Bounds BoundsOf(Collider c)
-        {
-            Vector3 scale = c.transform.lossyScale;
-            switch (c)
-            {
-                case BoxCollider box: return new Bounds(c.transform.TransformPoint(box.center), Vector3.Scale(box.size, scale));
-                case SphereCollider sphere: return new Bounds(c.transform.TransformPoint(sphere.center), Vector3.one * sphere.radius * 2f * scale.x);
-                case CapsuleCollider capsule: return new Bounds(c.transform.TransformPoint(capsule.center), new Vector3(capsule.radius * 2f, capsule.height, capsule.radius * 2f));
-                default: return new Bounds(c.transform.position, Vector3.zero);
-            }
+            if (slideLeft <= 0f) animator.Play("Run");
         }
 
         static void Contacts(Player player)
         {
             Collider self = player._capsuleCollider;
-            Bounds me = BoundsOf(self);
+            Bounds me = self.bounds;
             var now = new HashSet<Collider>();
             foreach (Collider other in Object.FindObjectsOfType<Collider>())
             {
-                if (other == self || !other.enabled || other.GetComponentInParent<PresideController>() != null || !me.Intersects(BoundsOf(other))) continue;
+                if (other == self || !other.enabled || other.GetComponentInParent<PresideController>() != null || !me.Intersects(other.bounds)) continue;
                 now.Add(other);
                 if (touching.Contains(other))
                 {
@@ -103,14 +94,6 @@ namespace Example
                 if (gone && gone.isTrigger && !now.Contains(gone)) gone.SendMessage("OnTriggerExit", self, SendMessageOptions.DontRequireReceiver);
             touching.Clear();
             touching.UnionWith(now);
-        }
-
-        /// <summary>A struct of the box overlap test only; Unity's Bounds is not needed elsewhere.</summary>
-        struct Bounds
-        {
-            readonly Vector3 min, max;
-            public Bounds(Vector3 center, Vector3 size) { min = center - size / 2f; max = center + size / 2f; }
-            public bool Intersects(Bounds o) { return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z; }
         }
     }
 }

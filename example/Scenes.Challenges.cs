@@ -19,13 +19,19 @@ namespace Example
         {
             var (ball, canvas, tutorial, camera) = Challenge<BallChallenge, BallLevelManager>(ChallengeType.Ball, 10, 50, "PALLONI GONFIATI", "BONUS");
             Transform prefabs = PrefabHolder();
-            ball.deflateRates = new[] { 0.5f, 0.75f, 1f };
+            ball.deflateRates = new[] { 0.2f, 0.3f, 0.4f };
             ball.inflateRate = 10f;
             ball.minSize = 1f;
             ball.pWeights = new float[3];
             ball.spawnPoint = Go("SpawnPoint", null, new Vector3(0f, 1.5f, 0f)).transform;
             ball.ballPrefabs = Many(3, i => Add<SkinnedMeshRenderer>("Palloncino" + i, prefabs).gameObject);
-            ball.pumpAnimator = Go("Pompa", null, true, "Pump").AddComponent<Animator>();
+            camera.transform.position = new Vector3(0f, 1.5f, -5f);
+            GameObject pump = Go("Pompa", null, new Vector3(1f, 0.5f, 0f));
+            pump.tag = "Pump";
+            pump.layer = LayerMask.NameToLayer("Pump");
+            pump.AddComponent<BoxCollider>();
+            ball.ballMask = LayerMask.GetMask("Pump");
+            ball.pumpAnimator = pump.AddComponent<Animator>();
             ball.pipeAnimator = Add<Animator>("Tubo");
             ball.pumpFx = Clip("pompa");
             ball.deflateFx = Clip("sgonfia");
@@ -158,8 +164,12 @@ namespace Example
 
             egg.origin = Go("Origin", null, new Vector3(0f, 0.3f, -5.5f)).transform;
             GameObject prefab = Go("Uovo", prefabs);
-            prefab.AddComponent<CapsuleCollider>();
+            prefab.layer = LayerMask.NameToLayer("Egg");
+            var shell = prefab.AddComponent<CapsuleCollider>();
+            shell.radius = 0.15f;
+            shell.height = 0.4f;
             prefab.AddComponent<Rigidbody>();
+            egg.eggMask = LayerMask.GetMask("Egg");
             var eggScript = prefab.AddComponent<Egg>();
             eggScript.lifeTime = 3f;
             eggScript.hit = Clip("splat");

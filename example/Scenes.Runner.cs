@@ -65,20 +65,23 @@ namespace Example
             GameObject preside = Go("Preside", null, new Vector3(0f, 0f, -56f));
             var presideController = preside.AddComponent<PresideController>();
             presideController.enabled = false;
-            presideController.jumpSpeed = 8f;
-            preside.AddComponent<Rigidbody>();
+            presideController.jumpSpeed = 120f;
+            presideController.layerGround = LayerMask.GetMask("Ground");
+            preside.AddComponent<Rigidbody>().mass = 10f;
             Go("Model", preside.transform).AddComponent<Animator>();
 
             GameObject playerObject = Go("Player", null, new Vector3(0f, 0f, -50f));
             playerObject.tag = "Player";
-            playerObject.AddComponent<Rigidbody>();
+            playerObject.AddComponent<Rigidbody>().mass = 10f;
             var capsule = playerObject.AddComponent<CapsuleCollider>();
-            capsule.center = new Vector3(0f, 1f, 0f);
+            capsule.center = new Vector3(0f, 0.635f, 0f);
             capsule.radius = 0.4f;
+            capsule.height = 1.27f;
             var player = playerObject.AddComponent<Player>();
             player.canControl = false;
             player.initialSpeed = 500f;
-            player.jumpSpeed = 8f;
+            player.jumpSpeed = 180f;
+            player.layerGround = presideController.layerGround;
             player.pathIndex = 1f;
             player.minSwipeLength = 0.5f;
             player.followCamera = follow;
@@ -241,6 +244,7 @@ namespace Example
             GameObject first = Go("TileIniziale", null, new Vector3(0f, 0f, -60f));
             var firstTile = first.AddComponent<TileScriptIniziale>();
             firstTile.mainJoint = Go("MainJoint", first.transform, new Vector3(0f, 0f, 100f)).transform;
+            Floor(first.transform, 100f);
             firstTile.monete = Go("Monete", first.transform, false);
             for (int i = 0; i < 5; i++) Coin(firstTile.monete.transform, new Vector3(0f, 0.5f, 65f + 5f * i));
             firstTile.tutorial = Go("Tutorial", first.transform, false);
@@ -326,6 +330,14 @@ namespace Example
             box.center = new Vector3(0f, size.y / 2f, 0f);
             box.isTrigger = trigger;
             return box;
+        }
+
+        /// <summary>A tile's floor, its top at y 0, on the layer the ground rays of the player and the preside look for.</summary>
+        static void Floor(Transform tile, float length)
+        {
+            GameObject floor = Go("Pavimento", tile, new Vector3(0f, -0.5f, length / 2f));
+            floor.layer = LayerMask.NameToLayer("Ground");
+            floor.AddComponent<BoxCollider>().size = new Vector3(9f, 1f, length);
         }
 
         static GameObject Coin(Transform parent, Vector3 localPosition)
@@ -418,6 +430,7 @@ namespace Example
             tile.mainJoint = Go("MainJoint", go.transform, new Vector3(0f, 0f, TileLength)).transform;
             tile.indiceOstacoli = groups;
             Box(go, new Vector3(9f, 3f, 2f), true);
+            Floor(go.transform, TileLength);
             return go;
         }
 
@@ -432,7 +445,13 @@ namespace Example
             line.AddComponent<LineCoinMuffin>();
             for (int i = 0; i < 5; i++) Coin(line.transform, new Vector3(0f, 3f, 5f + 4f * i));
             Obstacle("bancone", tiles[2].transform, ObstacleType.DeadCollider, new Vector3(1.5f, 1.2f, 6f), false).transform.localPosition = new Vector3(4.5f, 0f, 12f);
-            Obstacle("sgabello", tiles[2].transform, ObstacleType.Sgabello, new Vector3(0.6f, 0.8f, 0.6f), false).transform.localPosition = new Vector3(3f, 0f, 20f);
+            for (int i = 0; i < 2; i++)
+            {
+                ObstacleController stool = Obstacle("sgabello", tiles[2].transform, ObstacleType.Sgabello, new Vector3(0.6f, 0.8f, 0.6f), false);
+                stool.transform.localPosition = new Vector3(3f, 0f, 20f + 1.5f * i);
+                stool.gameObject.layer = LayerMask.NameToLayer("Sgabelli");
+                stool.gameObject.AddComponent<Rigidbody>();
+            }
             Go("Macchinetta", tiles[2].transform).AddComponent<PlaySound>().sound = Clip("caffe");
             GameObject trolley = Go("CarrelloBar", tiles[2].transform, new Vector3(-3f, 0f, 25f));
             Box(trolley, new Vector3(1f, 1.2f, 1.5f), false);

@@ -15,6 +15,11 @@ namespace Example
 
         public static void Register()
         {
+            // The project's layers, as its settings name them.
+            StandIn.Layers[8] = "Ground";
+            StandIn.Layers[9] = "Sgabelli";
+            StandIn.Layers[10] = "Pump";
+            StandIn.Layers[11] = "Egg";
             StandIn.AddScene("SplashScreen", SplashScreen);
             StandIn.AddScene("Loading", Loading);
             StandIn.AddScene("infiniteRunnerDalletia", InfiniteRunner);

@@ -1,6 +1,6 @@
 /*
  * Stand-in for the Unity engine: the player loop (Start, FixedUpdate, Update, Invoke, coroutines,
- * LeanTween, LateUpdate, end of frame, destroys), lifecycle messages found by reflection, scaled
+ * LeanTween, LateUpdate, OnGUI, end of frame, destroys), lifecycle messages found by reflection, scaled
  * and unscaled time, coroutines and yield instructions, and the host API StandIn.
  */
 using System;
@@ -382,6 +382,7 @@ namespace UnityEngine
                 Coroutines.Resume(Coroutines.Phase.Normal);
                 LeanTween.update();
                 Run("LateUpdate");
+                Run("OnGUI");
                 Coroutines.Resume(Coroutines.Phase.EndOfFrame);
                 RunDestroys();
                 Scenes.ProcessLoads();
@@ -413,6 +414,8 @@ namespace UnityEngine
         public static bool InternetReachable { get; set; } = true;
         /// <summary>Echo Debug logs on the console.</summary>
         public static bool Echo { get; set; } = true;
+        /// <summary>The project's layer names by number, as a Unity project's settings keep them.</summary>
+        public static readonly string[] Layers = new[] { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" }.Concat(new string[26]).ToArray();
 
         /// <summary>Everything back to a fresh start; PlayerPrefs in a new temp folder.</summary>
         public static void Reset()

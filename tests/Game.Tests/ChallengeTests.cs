@@ -102,20 +102,27 @@ public class ChallengeTests : OnlineTest
     static List<AudioClip> Played(Func<ChallengeAudio, AudioSource> source) { return source(ChallengeAudio.Instance).played; }
 
     [Fact]
-    public void J24_pump_inflates_the_balloon_that_deflates_and_the_pressure_game_completes_it_until_time_out()
+    public void J24_pump_taps_inflate_the_balloon_that_deflates_and_the_pressure_game_completes_it_until_time_out()
     {
         var ball = Play<BallChallenge>("Ball");
         var balloon = ball.GetComponentsInChildren<SkinnedMeshRenderer>().Single();
         float Weight() { return balloon.blendShapeWeights.Values.Max(); }
+        StandIn.Tap(new Vector2(100f, 1800f));
+        StandIn.Step(2);
         Assert.Equal(100f, Weight(), 3);
-        ChallengeRun.Pump(ball);
-        Assert.Equal(80f, Weight(), 3);
+        ChallengeRun.Pump();
+        StandIn.Step();
+        Assert.InRange(Weight(), 80f, 81f);
         Assert.True(ball.pumpAnimator.GetBool("Pump"));
         Assert.Contains(ball.pumpFx, Played(a => a.player));
         StandIn.Step(5);
-        Assert.InRange(Weight(), 82f, 90f);
+        Assert.InRange(Weight(), 82f, 85f);
 
-        for (int i = 0; i < 5; i++) ball.Inflate();
+        for (int i = 0; i < 5; i++)
+        {
+            ChallengeRun.Pump();
+            StandIn.Step(2);
+        }
         StandIn.Step();
         Assert.True(ball.pressureGame.panel.gameObject.activeSelf);
         Assert.True(StandIn.RunUntil(() => ChallengeRun.Centred(ball.pressureGame.handle, ball.pressureGame.pressureBar), 5f));
@@ -253,8 +260,12 @@ public class ChallengeTests : OnlineTest
         {
             Click(panels[0].transform, "Ok");
             StandIn.Step(2);
-            for (int i = 0; i < 5; i++) ((BallChallenge)tutorial.challenge).Inflate();
-            StandIn.RunFor(2.7f);
+            for (int i = 0; i < 6; i++)
+            {
+                ChallengeRun.Pump();
+                StandIn.Step(2);
+            }
+            StandIn.RunFor(2.5f);
             Assert.True(panels[1].activeSelf);
             Click(panels[1].transform, "Ok");
             StandIn.Step(2);

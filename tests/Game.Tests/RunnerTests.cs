@@ -122,23 +122,31 @@ public class RunnerTests : OnlineTest
     {
         Play();
         Swipe(Vector2.left);
+        Assert.True(player.grounded && player.animator.GetBool("switch"));
         Run(1f);
         Assert.Equal(0f, player.pathIndex);
         Assert.Equal(-3f, player.transform.position.x, 3);
         Assert.Equal(-3.25f, preside.transform.position.x, 3);
         Assert.StartsWith("leap", Sounds(AudioManager.instance.player_AudioSource).Single());
 
+        Ahead(TileManager.instance.obstaclePool[0].GetNext(), 2.5f);
         StandIn.Swipe(Middle, Middle + Vector2.up * 300f);
         Assert.True(Run(0.1f, () => player.animator.state == "Jump"));
-        Assert.Equal(8f, player._rigidbody.velocity.y, 3);
+        Assert.Equal(18f, player._rigidbody.velocity.y, 3);
         Animator presideAnimator = preside.transform.GetChild(0).GetComponent<Animator>();
         Assert.False(presideAnimator.GetBool("jump"));
-        Run(0.35f);
+        float highest = 0f;
+        Run(0.35f, () => (highest = Mathf.Max(highest, player.transform.position.y)) < 0f);
         Assert.True(presideAnimator.GetBool("jump"));
+        Assert.True(highest > 1f);
+        Assert.True(Run(1f, () => player.grounded && player.transform.position.y == 0f));
+        Assert.False(player.isDead);
 
         Swipe(Vector2.down);
         Assert.Equal("Slide", player.animator.state);
         Assert.Equal(0.47f, player._capsuleCollider.height, 3);
+        Run(0.8f);
+        Assert.Equal(("Run", 1.27f), (player.animator.state, player._capsuleCollider.height));
 
         Swipe(Vector2.right);
         Swipe(Vector2.right);
@@ -486,6 +494,23 @@ public class RunnerTests : OnlineTest
         Assert.True(Run(1f, () => player.isDead));
         Run(0.7f);
         Assert.Equal(track + new Vector3(0f, 0f, 4f), cart.transform.Find("Carrello").localPosition);
+    }
+
+    [Fact]
+    public void A_stool_kills_and_knocks_the_stools_beside_it_over()
+    {
+        Play();
+        Swipe(Vector2.right);
+        StandIn.RunFor(1f);
+        while (!Object.FindObjectsOfType<ObstacleController>().Any(o => o.type == ObstacleType.Sgabello))
+        {
+            TileManager.instance.AddTile();
+            TileManager.instance.RemoveTile();
+        }
+        Rigidbody[] stools = Object.FindObjectsOfType<ObstacleController>().Where(o => o.type == ObstacleType.Sgabello).Select(o => o.GetComponent<Rigidbody>()).OrderBy(s => s.position.z).Take(2).ToArray();
+        player.transform.position = new Vector3(3f, 0f, stools[0].position.z - 2f);
+        Assert.True(Run(0.5f, () => player.isDead));
+        Assert.All(stools, s => Assert.True(s.velocity.magnitude > 1f));
     }
 
     [Fact]

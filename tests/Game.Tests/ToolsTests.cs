@@ -170,7 +170,7 @@ public class ToolsTests : GameTest
     }
 
     [Fact]
-    public void J36_TestProgression_computes_its_table_on_Start()
+    public void J36_TestProgression_computes_its_table_on_Start_and_again_on_reload()
     {
         var table = new GameObject("Progression").AddComponent<TestProgression>();
         table.expBase = 100;
@@ -184,6 +184,12 @@ public class ToolsTests : GameTest
         Assert.Equal(new[] { 100, 200, 400, 800 }, Column("nextExps").Take(4));
         Assert.Equal(new[] { 50, 75, 100 }, Column("prices").Take(3));
         Assert.Equal(new[] { 120, 210 }, Column("costs").Take(2));
+
+        table.expBase = 10;
+        table.reload = true;
+        StandIn.Step();
+        Assert.Equal(new[] { 10, 20, 40, 80 }, Column("nextExps").Take(4));
+        Assert.False(table.reload);
     }
 
     [Fact]
