@@ -103,7 +103,7 @@ namespace Example
             intro.introPanel = Panel("Home", canvas, true);
             intro.highScoreTxt = Text("HighScore", intro.introPanel.transform);
             intro.coinCollectedTxt = Text("Coins", intro.introPanel.transform);
-            Button("Play", intro.introPanel.transform, intro.StartGame);
+            Button("Play", intro.introPanel.transform, intro.StartGame, gm.StartAudioInfiniteRunner);
             intro.campanellaAudio = Clip("campanella");
             intro.countdown = Panel("Countdown", canvas);
             intro.gOtoDestroy = new[] { Go("HomeSet") };
@@ -121,10 +121,12 @@ namespace Example
             menu.privacy_pnl = Panel("Privacy", canvas, true);
             Button("Accept", menu.privacy_pnl.transform, gm.ClickAcceptPrivacy, () => menu.privacy_pnl.SetActive(false));
             Button("PrivacyLink", menu.privacy_pnl.transform, gm.ClickPrivacy);
-            Button("Profilo", menuPanel, menu.ClickProfilo);
-            Button("HomeButton", menuPanel, menu.ClickHome);
-            Button multiplayerButton = Button("MultiplayerButton", menuPanel, menu.ClickMultiplayer);
-            Button("Quit", menuPanel, gm.QuitApp);
+            Button("Profilo", menuPanel, gm.ClickAudio, menu.ClickProfilo, gm.UpdateUIPtsAndCoin);
+            Button("HomeButton", menuPanel, gm.ClickAudio, menu.ClickHome);
+            Button multiplayerButton = Button("MultiplayerButton", menuPanel, gm.ClickAudio, menu.ClickMultiplayer);
+            Button("Quit", menuPanel, gm.ClickAudio, gm.QuitApp);
+            var clips = menuPanel.gameObject.AddComponent<MenuClips>();
+            clips.menuAnimator = menu.menuAnimator;
 
             var badge = Add<BadgeNotificationController>("Badge", multiplayerButton.transform);
             badge.badge = Panel("Count", badge.transform);
@@ -182,7 +184,7 @@ namespace Example
             sfide.content.sizeDelta = new Vector2(3240f, 1920f);
             sfide.nSchede = 4;
             sfide.views = Many(4, i => MenuTab((ChallengeType)i, managers[i], sfide.content));
-            Button("OpenSfide", menuPanel, () => menu.challenge_Pnl.SetActive(true));
+            Button("OpenSfide", menuPanel, gm.ClickAudio, () => menu.challenge_Pnl.SetActive(true));
 
             // Multiplayer: leaderboard, challenge lists, random rival and friend search.
             var leaderboard = Add<LeaderboardManager>("Leaderboard", canvas, false);
@@ -198,7 +200,8 @@ namespace Example
                 row.score = Text("Score", row.transform);
                 return row;
             });
-            Button("OpenLeaderboard", menuPanel, () => leaderboard.gameObject.SetActive(true));
+            Button("OpenLeaderboard", menuPanel, gm.ClickAudio, () => leaderboard.gameObject.SetActive(true));
+            Button("Back", leaderboard.transform, gm.ClickAudio, menu.ClickHome);
 
             var multiplayer = Add<MultiplayerMenu>("Multiplayer", canvas, false);
             multiplayer.login_Pnl = menu.login_Pnl;
@@ -206,6 +209,7 @@ namespace Example
             multiplayer.noMatchSent = Panel("NoMatchSent", multiplayer.transform);
             multiplayer.noMatchClosed = Panel("NoMatchClosed", multiplayer.transform);
             multiplayer.tutorialRicerca = Panel("TutorialRicerca", multiplayer.transform);
+            Button("Back", multiplayer.transform, gm.ClickAudio, menu.ClickHome);
             Button("TutorialOk", multiplayer.tutorialRicerca.transform, multiplayer.StopTutorialSfidaAmico, () => multiplayer.tutorialRicerca.SetActive(false));
             multiplayer.pendingButtonTxt = Text("PendingLabel", Button("Pending", multiplayer.transform, () => multiplayer.SetClosedPanel(false), multiplayer.GetChallenge).transform, "IN CORSO");
             multiplayer.completedButtonTxt = Text("CompletedLabel", Button("Completed", multiplayer.transform, () => multiplayer.SetClosedPanel(true), multiplayer.GetChallengeClosed).transform, "CONCLUSE");
@@ -239,6 +243,9 @@ namespace Example
                 return row;
             });
             Button("FindFriend", multiplayer.transform, () => find.gameObject.SetActive(true));
+            Button("Back", find.transform, () => find.gameObject.SetActive(false));
+            (clips.profile, clips.multiplayer) = (menu.profilo, multiplayer.gameObject);
+            clips.screens = new[] { menu.profilo, multiplayer.gameObject, leaderboard.gameObject, search.gameObject, find.gameObject };
 
             // The track: the first tile with the tutorial, the tiles and their pools.
             GameObject first = Go("TileIniziale", null, new Vector3(0f, 0f, -60f));
@@ -289,7 +296,7 @@ namespace Example
             pausa.buttons = Go("Buttons", pausa.transform, false);
             pausa.countdown = Many(3, i => Go("Countdown" + (i + 1), pausa.transform, false));
             Button("Riprendi", pausa.buttons.transform, pausa.Riprendi);
-            Button("Esci", pausa.buttons.transform, () => gm.Riavvia(1));
+            Button("Esci", pausa.buttons.transform, gm.ResetTimeScale, () => gm.Riavvia(1));
             SettingsMenu inPlay = Settings("SettingsInPlay", pausa.buttons.transform, true, menu.login_Pnl);
             Button("OpenSettings", pausa.buttons.transform, () => inPlay.gameObject.SetActive(true));
 

@@ -3,6 +3,7 @@
  * badge, through the infiniteRunnerDalletia layout (and the server stand-in for Logout).
  */
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -37,17 +38,20 @@ public class HomeTests : OnlineTest
     [Fact]
     public void J2_menu_buttons_move_the_camera_check_connection_and_token_open_privacy_through_the_gate_and_quit()
     {
+        PlayerPrefs.SetInt("HighScore", 321);
+        PlayerPrefs.SetInt("CollectedCoin", 40);
+        PlayerPrefs.SetInt("CoinCache", 2);
         StartGame();
-        Animator menu = Go("Canvas/Menu").GetComponent<Animator>();
         Click("Canvas/Menu/Profilo");
         StandIn.RunFor(0.6f);
-        Assert.True(menu.GetBool("ProfileEnter"));
         Assert.True(Go("Canvas/Profilo").activeSelf);
+        Assert.Equal(("321", "42"), (Go("Canvas/Profilo/HighScore").GetComponent<Text>().text, Go("Canvas/Profilo/Coins").GetComponent<Text>().text));
+        Assert.Equal("click", AudioManager.instance.player_AudioSource.played.Last().name);
         Assert.Equal(new Vector3(3.61f, 0.74f, -51.4f), Camera.main.transform.position);
         Click("Canvas/Menu/OpenSfide");
         Click("Canvas/Menu/HomeButton");
         StandIn.RunFor(0.6f);
-        Assert.True(menu.GetBool("Home"));
+        Assert.Null(Go("Canvas/Profilo"));
         Assert.Null(Go("Canvas/Sfide"));
         Assert.Equal(new Vector3(2f, 1f, -52.4f), Camera.main.transform.position);
 
@@ -56,11 +60,13 @@ public class HomeTests : OnlineTest
         Assert.Equal("Errore di connessione", Alert());
         StandIn.InternetReachable = true;
         Click("Canvas/Menu/MultiplayerButton");
+        StandIn.Step();
         Assert.NotNull(Go("Canvas/Login"));
-        Assert.False(menu.GetBool("Multiplayer"));
+        Assert.Null(Go("Canvas/Multiplayer"));
         SignIn("token-giulia");
         Click("Canvas/Menu/MultiplayerButton");
-        Assert.True(menu.GetBool("Multiplayer"));
+        StandIn.Step();
+        Assert.NotNull(Go("Canvas/Multiplayer"));
 
         AnswerGate(true);
         Assert.Null(Go("Canvas/ParentalGate/Gate"));
@@ -137,7 +143,7 @@ public class HomeTests : OnlineTest
         string[] photos = Directory.GetFiles(NativeGallery.GalleryPath("NewSchool"), "new_school_*.png");
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(Assert.Single(photos))[..4]);
         Assert.Equal("Foto salvata con successo", Alert());
-        Assert.Equal("flash", Assert.Single(AudioManager.instance.player_AudioSource.played).name);
+        Assert.Equal(new[] { "click", "flash" }, AudioManager.instance.player_AudioSource.played.Select(c => c.name));
         Image flash = Go("Canvas/Flash/White").GetComponent<Image>();
         StandIn.RunFor(0.4f);
         Assert.InRange(flash.color.a, 0.1f, 0.9f);

@@ -48,16 +48,19 @@ public class MultiplayerTests : OnlineTest
         return message;
     }
 
-    static void Open(string path)
+    /// <summary>A screen opened by its button: the menu's, or the friend search of the challenge lists.</summary>
+    static void Open(string screen)
     {
-        Ui(path).SetActive(true);
+        if (screen == "FindUser") Open("Multiplayer");
+        Click(screen == "Leaderboard" ? "Menu/OpenLeaderboard" : screen == "FindUser" ? "Multiplayer/FindFriend" : "Menu/MultiplayerButton");
         Settle();
     }
 
-    static void Reopen(string path)
+    static void Reopen(string screen)
     {
-        Ui(path).SetActive(false);
-        Open(path);
+        Click(screen + "/Back");
+        Settle();
+        Open(screen);
     }
 
     static void Reloaded()
@@ -282,14 +285,15 @@ public class MultiplayerTests : OnlineTest
         AlertManager.instance.ClickConfirm();
         Settle();
         Assert.Equal("Errore connessione", Alert());
+        again = new GameServer.Server(Server.Port);
+        again.Start();
+        Assert.Equal(id, NewChallenge("giulia", Marco));
         AlertManager.instance.ClickClose();
         Reloaded();
         Assert.Equal(MatchType.MultiplayerHome, SceneController.instance.matchType);
 
-        again = new GameServer.Server(Server.Port);
-        again.Start();
-        Assert.Equal(id, NewChallenge("giulia", Marco));
-        Open("Multiplayer");
+        Settle();
+        Assert.True(Ui("Multiplayer").activeSelf);
         Assert.Equal(250, Seen("giulia", id).challenger_score);
         Assert.Empty(JsonHelper.FromJson<Challenge>(PlayerPrefs.GetString("LocalChallenge")));
     }

@@ -88,7 +88,9 @@ public class RunnerTests : OnlineTest
         Assert.Equal(("120", "35"), (Txt("Home/HighScore"), Txt("Home/Coins")));
         player = Object.FindObjectOfType<Player>();
         FollowCamera follow = Camera.main.GetComponent<FollowCamera>();
+        Assert.Equal("home", AudioManager.instance.background_AudioSource.clip.name);
         Click("Home/Play");
+        Assert.Equal("infiniterunner", AudioManager.instance.background_AudioSource.clip.name);
         Assert.Equal(470f, player.speed);
         Assert.True(Object.FindObjectOfType<PresideController>().enabled);
         Assert.Equal(new[] { "campanella" }, Sounds(AudioManager.instance.coin_AudioSource));
@@ -406,19 +408,26 @@ public class RunnerTests : OnlineTest
     {
         SignIn("token-marco");
         PlayerPrefs.SetInt("CollectedCoin", 250);
-        StartGame();
-        GameManager gm = Object.FindObjectOfType<GameManager>();
+        Play();
         Server.Stop();
-        gm.UpdateCoins(30);
-        Assert.True(StandIn.RunUntil(() => Txt("Profilo/Coins") == "280", 5f));
+        CoinManager.instance.coinCollected = 30;
+        player.Dead();
+        StandIn.RunFor(3f);
         Assert.Equal((250, 30), (PlayerPrefs.GetInt("CollectedCoin"), PlayerPrefs.GetInt("CoinCache")));
 
         again = new GameServer.Server(Server.Port);
         again.Start();
-        gm.UpdateCoins(-5);
+        GameObject canvas = GameObject.Find("Canvas");
+        Click("GameOver/Normal/Home");
+        Assert.True(StandIn.RunUntil(() => GameObject.Find("Canvas") != canvas && GameObject.Find("Canvas") != null, 5f));
+        StandIn.Step();
+        Click("Menu/Profilo");
+        Assert.Equal("280", Txt("Profilo/Coins"));
+        Click("Menu/OpenSfide");
+        StandIn.RunFor(1.5f);
+        Click("Sfide/Content/Ball/NewGame");
         Assert.True(StandIn.RunUntil(() => PlayerPrefs.GetInt("CoinCache") == 0, 5f));
-        Assert.Equal(275, PlayerPrefs.GetInt("CollectedCoin"));
-        Assert.Equal("275", Txt("Profilo/Coins"));
+        Assert.Equal((180, 180), (PlayerPrefs.GetInt("CollectedCoin"), MarcosMoney()));
     }
 
     GameServer.Server again;
@@ -547,16 +556,13 @@ public class RunnerTests : OnlineTest
         Assert.Null(Alert());
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void A_failed_money_post_keeps_the_coins_in_CoinCache(bool unreachable)
+    [Fact]
+    public void A_money_post_refused_for_a_stale_token_keeps_the_coins_in_CoinCache()
     {
-        SignIn(unreachable ? "token-marco" : "token-stale");
+        SignIn("token-stale");
         PlayerPrefs.SetInt("CollectedCoin", 40);
         PlayerPrefs.SetInt("CoinCache", 3);
         Play();
-        if (unreachable) Server.Stop();
         CoinManager.instance.coinCollected = 7;
         player.Dead();
         StandIn.RunFor(3f);
