@@ -114,7 +114,7 @@ public class LevelManager : MonoBehaviour {
 
 	public void SendExperience(string challengeName, int exp) {
 		ExpCache += exp;
-        ServerAPI.instance.Post("missions/" + challengeName + "/" + exp, null,
+        ServerAPI.instance.Post("missions/" + challengeName + "/" + ExpCache, null,
             true, (req) => {
                 if (!(req.isHttpError || req.isNetworkError)) {
                     ExpCache = 0;
@@ -161,7 +161,6 @@ public class LevelManager : MonoBehaviour {
         if (level == 1) {
             expPrevLevel = 0;
             expToNextLevel = EXP_BASE;
-            return;
         }
 
         for (int i = 0; i < level - 1; i++) {

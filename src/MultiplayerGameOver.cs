@@ -51,9 +51,8 @@ public class MultiplayerGameOver : MonoBehaviour
             }
             else
             {
-                // Slot 1 is chosen only when the local player won as challenger; every other
-                // outcome that is not a draw passes 2.
-                SetClosedChallengeData((ChallengeController.IAmWinner(c) && ChallengeController.winnerIsChallenger(c)) ? 1 : 2, c);
+                // The slot that won: 1 the challenger, 2 the rival.
+                SetClosedChallengeData(ChallengeController.winnerIsChallenger(c) ? 1 : 2, c);
             }
 
 
@@ -97,9 +96,9 @@ public class MultiplayerGameOver : MonoBehaviour
         }
         else
         {
-            // 1 shows the win text and crown 1, and 2 shows the loss text and crown 2. The result
-            // colour follows IAmWinner, and each background follows which side won.
-            esito.text = winUser == 1 ? "HAI VINTO!" : "HAI PERSO!";
+            // The text and the result colour follow IAmWinner, the crown the slot that won, and
+            // each background follows which side won.
+            esito.text = ChallengeController.IAmWinner(c) ? "HAI VINTO!" : "HAI PERSO!";
             risultato.color = ChallengeController.IAmWinner(c) ? win : lose;
             risultato.gameObject.SetActive(true);
             background1.color = ChallengeController.winnerIsChallenger(c) ? win : lose;

@@ -21,10 +21,13 @@ public class ChallengeTests : OnlineTest
     public void J23_challenge_tabs_show_level_and_price_and_new_game_pays_and_opens_the_challenge()
     {
         SignIn("token-giulia");
+        PlayerPrefs.SetInt("BallExperience", 770);
         StartGame();
         Ui<Button>("Canvas/Menu/OpenSfide").OnPointerClick(null);
         StandIn.RunFor(1.5f);
         Assert.Equal("- LIVELLO 1 -", Ui<Text>("Canvas/Sfide/Content/Ball/Level").text);
+        Assert.Equal("770 / 800", Ui<Text>("Canvas/Sfide/Content/Ball/Experience").text);
+        Assert.Equal(600f * 770 / 800, Ui<Image>("Canvas/Sfide/Content/Ball/ExpBarBackground/ExpBar").rectTransform.sizeDelta.x, 1);
         Assert.Equal("100", Ui<Text>("Canvas/Sfide/Content/Ball/PriceTag/Price").text);
         Ui<Button>("Canvas/Sfide/Content/Ball/NewGameInactive").OnPointerClick(null);
         Assert.Equal("100", Ui<Text>("Canvas/Sfide/Content/Ball/PovertyAlert/Price").text);
@@ -53,6 +56,31 @@ public class ChallengeTests : OnlineTest
         Assert.Equal("900 / 1700", view.experience.text);
         Assert.Equal("3", view.nextLevel.text);
         Assert.Equal(0, PlayerPrefs.GetInt("DanceExpCache"));
+    }
+
+    [Fact]
+    public void J23_experience_earned_offline_reaches_the_server_with_the_next_game()
+    {
+        SignIn("token-giulia");
+        PlayerPrefs.SetInt("CollectedCoin", 1000);
+        var egg = Play<EggChallenge>("Egg");
+        Server.Stop();
+        string Finished()
+        {
+            Layout.Set(egg, "hitCount", 1);
+            Layout.Set(egg, "launchCount", 2);
+            egg.GameOver();
+            return Finish(egg)[3];
+        }
+        Assert.Equal("37", Finished());
+        Assert.Equal(37, PlayerPrefs.GetInt("EggExpCache"));
+
+        ServerBack();
+        egg.GetComponent<LevelView>().newGame.OnPointerClick(null);
+        StandIn.RunFor(4.1f);
+        Assert.Equal("37", Finished());
+        Assert.Equal(0, PlayerPrefs.GetInt("EggExpCache"));
+        Assert.Equal(40 + 37 + 37, Found("Giulia").egg);
     }
 
     [Fact]

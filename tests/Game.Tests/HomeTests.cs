@@ -149,6 +149,11 @@ public class HomeTests : OnlineTest
         Assert.InRange(flash.color.a, 0.1f, 0.9f);
         StandIn.RunFor(0.6f);
         Assert.Equal(0f, flash.color.a);
+
+        AlertManager.instance.ClickClose();
+        Click("Canvas/Profilo/Posa/Photo");
+        StandIn.RunFor(0.4f);
+        Assert.InRange(flash.color.a, 0.1f, 0.9f);
     }
 
     [Fact]

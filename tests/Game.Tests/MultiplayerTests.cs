@@ -246,28 +246,31 @@ public class MultiplayerTests : OnlineTest
     }
 
     [Theory]
-    [InlineData(100, "HAI VINTO!", 1, 10)]
-    [InlineData(400, "HAI PERSO!", 2, 0)]
-    [InlineData(321, "HAI PAREGGIATO!", 0, 5)]
-    public void J22_multiplayer_game_over_posts_score_and_coins_and_shows_the_result(int rivalScore, string result, int crown, int points)
+    [InlineData(false, 100, "HAI VINTO!", 1, 10)]
+    [InlineData(false, 400, "HAI PERSO!", 2, 0)]
+    [InlineData(false, 321, "HAI PAREGGIATO!", 0, 5)]
+    [InlineData(true, 100, "HAI VINTO!", 2, 10)]
+    [InlineData(true, 400, "HAI PERSO!", 1, 0)]
+    public void J22_multiplayer_game_over_posts_score_and_coins_and_shows_the_result(bool asRival, int marcoScore, string result, int crown, int points)
     {
-        int id = NewChallenge("giulia", Marco);
-        Score("marco", id, rivalScore);
+        int id = asRival ? NewChallenge("marco", Giulia) : NewChallenge("giulia", Marco);
+        Score("marco", id, marcoScore);
         SignIn("token-giulia");
         StartGame();
-        PlayMatch(MatchType.Multiplayer_first, id);
+        PlayMatch(asRival ? MatchType.Multiplayer_second : MatchType.Multiplayer_first, id);
 
         MultiplayerGameOver over = GameOver(321, 6);
         Challenge c = Seen("giulia", id);
-        Assert.Equal(321, c.challenger_score);
-        Assert.Equal(6, c.challenger_money);
+        Assert.Equal((321, 6), asRival ? (c.rival_score, c.rival_money) : (c.challenger_score, c.challenger_money));
         Assert.False(Ui("GameOver/Normal").activeSelf);
         Assert.Equal(result, over.esito.text);
-        Assert.Equal(new[] { "Giulia", "Marco", "321", rivalScore.ToString(), "6" }, new[] { over.nickname1, over.nickname2, over.pts1, over.pts2, over.coin1 }.Select(t => t.text));
+        string[] giulia = { "Giulia", "321", "6" }, marco = { "Marco", marcoScore.ToString(), "3" };
+        string[] first = asRival ? marco : giulia, second = asRival ? giulia : marco;
+        Assert.Equal(new[] { first[0], second[0], first[1], second[1], first[2] }, new[] { over.nickname1, over.nickname2, over.pts1, over.pts2, over.coin1 }.Select(t => t.text));
         Assert.Equal(points.ToString(), over.myLike.text);
         Assert.Equal(crown == 1, over.corona1.activeSelf);
         Assert.Equal(crown == 2, over.corona2.activeSelf);
-        Assert.Equal(crown == 0 ? over.draw : crown == 1 ? over.win : over.lose, over.risultato.color);
+        Assert.Equal(points == 5 ? over.draw : points == 10 ? over.win : over.lose, over.risultato.color);
         Assert.False(AlertManager.instance.loading_Pnl.activeSelf);
     }
 
@@ -285,8 +288,7 @@ public class MultiplayerTests : OnlineTest
         AlertManager.instance.ClickConfirm();
         Settle();
         Assert.Equal("Errore connessione", Alert());
-        again = new GameServer.Server(Server.Port);
-        again.Start();
+        ServerBack();
         Assert.Equal(id, NewChallenge("giulia", Marco));
         AlertManager.instance.ClickClose();
         Reloaded();
@@ -296,14 +298,6 @@ public class MultiplayerTests : OnlineTest
         Assert.True(Ui("Multiplayer").activeSelf);
         Assert.Equal(250, Seen("giulia", id).challenger_score);
         Assert.Empty(JsonHelper.FromJson<Challenge>(PlayerPrefs.GetString("LocalChallenge")));
-    }
-
-    GameServer.Server again;
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        again?.Stop();
     }
 
     [Fact]

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Http;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -312,7 +311,7 @@ public class RunnerTests : OnlineTest
         Assert.Equal(321, PlayerPrefs.GetInt("HighScore"));
         Assert.Equal(1, PlayerPrefs.GetInt("Tutorial"));
         Assert.True(StandIn.RunUntil(() => PlayerPrefs.GetInt("CollectedCoin") == 102, 2f));
-        Assert.Equal((0, 102), (PlayerPrefs.GetInt("CoinCache"), MarcosMoney()));
+        Assert.Equal((0, 102), (PlayerPrefs.GetInt("CoinCache"), Found("Marco").money));
         Assert.True(StandIn.RunUntil(() => Alert() != null, 2f));
         Assert.False(Ui("GameOver/Rewards").activeSelf);
         Assert.Equal("Nuove sfide disponibili!", Alert());
@@ -326,7 +325,7 @@ public class RunnerTests : OnlineTest
         Click("GameOver/Rewards/Video");
         Assert.False(Ui("GameOver/Rewards").activeSelf);
         Assert.True(StandIn.RunUntil(() => PlayerPrefs.GetInt("CollectedCoin") == 114, 2f));
-        Assert.Equal(114, MarcosMoney());
+        Assert.Equal(114, Found("Marco").money);
         StandIn.RunFor(1.5f);
         Assert.True(Ui("GameOver/Normal/x2").activeSelf);
         Assert.Equal("x2coin", Sounds(AudioManager.instance.player_AudioSource).Last());
@@ -415,8 +414,7 @@ public class RunnerTests : OnlineTest
         StandIn.RunFor(3f);
         Assert.Equal((250, 30), (PlayerPrefs.GetInt("CollectedCoin"), PlayerPrefs.GetInt("CoinCache")));
 
-        again = new GameServer.Server(Server.Port);
-        again.Start();
+        ServerBack();
         GameObject canvas = GameObject.Find("Canvas");
         Click("GameOver/Normal/Home");
         Assert.True(StandIn.RunUntil(() => GameObject.Find("Canvas") != canvas && GameObject.Find("Canvas") != null, 5f));
@@ -427,15 +425,7 @@ public class RunnerTests : OnlineTest
         StandIn.RunFor(1.5f);
         Click("Sfide/Content/Ball/NewGame");
         Assert.True(StandIn.RunUntil(() => PlayerPrefs.GetInt("CoinCache") == 0, 5f));
-        Assert.Equal((180, 180), (PlayerPrefs.GetInt("CollectedCoin"), MarcosMoney()));
-    }
-
-    GameServer.Server again;
-
-    public override void Dispose()
-    {
-        base.Dispose();
-        again?.Stop();
+        Assert.Equal((180, 180), (PlayerPrefs.GetInt("CollectedCoin"), Found("Marco").money));
     }
 
     [Theory]
@@ -568,15 +558,5 @@ public class RunnerTests : OnlineTest
         StandIn.RunFor(3f);
         Assert.True(Ui("GameOver").activeSelf);
         Assert.Equal((40, 10), (PlayerPrefs.GetInt("CollectedCoin"), PlayerPrefs.GetInt("CoinCache")));
-    }
-
-    static readonly HttpClient Http = new HttpClient();
-
-    /// <summary>Marco's coins on the server stand-in, as another player's search sees them.</summary>
-    int MarcosMoney()
-    {
-        var request = new HttpRequestMessage(HttpMethod.Post, Server.Url + "/profile/search") { Content = new FormUrlEncodedContent(new[] { KeyValuePair.Create("nickname", "Marco") }) };
-        request.Headers.Add("Api-Token", "token-giulia");
-        return JsonHelper.FromJson<User>("{\"Items\":" + Http.Send(request).Content.ReadAsStringAsync().Result + "}")[0].money;
     }
 }

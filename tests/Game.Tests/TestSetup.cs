@@ -4,6 +4,8 @@
  * points the game's ServerURL at it.
  */
 using System;
+using System.Collections.Generic;
+using System.Net.Http;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -52,5 +54,28 @@ public abstract class OnlineTest : GameTest
 
     protected static void SignIn(string token) { PlayerPrefs.SetString("Token", token); }
 
-    public override void Dispose() { Server.Stop(); }
+    GameServer.Server again;
+
+    /// <summary>The server comes back on the same port, its state fresh from users.json.</summary>
+    protected void ServerBack()
+    {
+        again = new GameServer.Server(Server.Port);
+        again.Start();
+    }
+
+    static readonly HttpClient Http = new HttpClient();
+
+    /// <summary>A user on the server, as another player's search finds them.</summary>
+    protected User Found(string nickname)
+    {
+        var request = new HttpRequestMessage(HttpMethod.Post, Server.Url + "/profile/search") { Content = new FormUrlEncodedContent(new[] { KeyValuePair.Create("nickname", nickname) }) };
+        request.Headers.Add("Api-Token", nickname == "Giulia" ? "token-marco" : "token-giulia");
+        return JsonHelper.FromJson<User>("{\"Items\":" + Http.Send(request).Content.ReadAsStringAsync().Result + "}")[0];
+    }
+
+    public override void Dispose()
+    {
+        Server.Stop();
+        again?.Stop();
+    }
 }

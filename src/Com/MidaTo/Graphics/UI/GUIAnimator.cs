@@ -49,7 +49,7 @@ namespace Com.MidaTo.Graphics.UI
 
             if (graph.color.a == 0)
             {
-                graph.color = MathBang.LerpAlpha(graph.color, 1f, 0f);
+                graph.color = MathBang.LerpAlpha(graph.color, 1f, 1f);
             }
 
             Color baseColor = graph.color;
