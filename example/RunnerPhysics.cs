@@ -2,7 +2,8 @@
  * The engine's part the stand-in leaves to the host in the runner: it moves the player and the
  * preside by their rigidbodies' velocity and gravity, holds them on the floor, reports the
  * triggers and collisions between the player's capsule and what it overlaps (colliders taken as
- * their world bounds) with OnTriggerEnter/Stay/Exit and OnCollisionEnter, and plays the animator
+ * their world bounds) with OnTriggerEnter/Stay/Exit and OnCollisionEnter, reports the colliders
+ * that enter the bathrooms' obstacle cleaners (DisablerObstacle), and plays the animator
  * states the scripts wait for: a jump trigger enters the Jump state (JumpBehaviour), a slide
  * trigger the Slide state, whose clip lowers the capsule for 0.8 seconds and raises it again in
  * its last tenth of a second, before the Run state.
@@ -15,6 +16,7 @@ namespace Example
     public static class RunnerPhysics
     {
         static readonly HashSet<Collider> touching = new HashSet<Collider>();
+        static readonly HashSet<(Collider, Collider)> inside = new HashSet<(Collider, Collider)>();
         static float slideLeft;
 
         /// <summary>One frame of the player loop, then the physics and animation of that frame.</summary>
@@ -29,6 +31,7 @@ namespace Example
             if (preside != null) Move(preside.GetComponent<Rigidbody>(), dt);
             Animate(player, dt);
             Contacts(player);
+            Disablers(player._capsuleCollider);
         }
 
         static void Move(Rigidbody body, float dt)
@@ -94,6 +97,24 @@ namespace Example
                 if (gone && gone.isTrigger && !now.Contains(gone)) gone.SendMessage("OnTriggerExit", self, SendMessageOptions.DontRequireReceiver);
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        /// <summary>OnTriggerEnter to each obstacle cleaner for the colliders that came inside it; the player's are Contacts'.</summary>
+        static void Disablers(Collider player)
+        {
+            var now = new HashSet<(Collider, Collider)>();
+            foreach (DisablerObstacle disabler in Object.FindObjectsOfType<DisablerObstacle>())
+            {
+                Collider trigger = disabler.GetComponent<Collider>();
+                foreach (Collider other in Object.FindObjectsOfType<Collider>())
+                {
+                    if (other == trigger || other == player || !other.enabled || !trigger.bounds.Intersects(other.bounds)) continue;
+                    now.Add((trigger, other));
+                    if (!inside.Contains((trigger, other))) disabler.SendMessage("OnTriggerEnter", other, SendMessageOptions.DontRequireReceiver);
+                }
+            }
+            inside.Clear();
+            inside.UnionWith(now);
         }
     }
 }

@@ -387,6 +387,8 @@ namespace Example
             door.wall1 = Go("Wall1", doors.transform, new Vector3(-3f, 0f, 0f));
             door.wall2 = Go("Wall2", doors.transform, new Vector3(3f, 0f, 0f));
             Box(Go("DoorCollider", doors.transform, true, "Ostacolo"), new Vector3(3f, 3f, 1f), true);
+            GameObject masterMind = Obstacle("MasterMind", prefabs, ObstacleType.Ground, new Vector3(2.5f, 1f, 6f), false).gameObject;
+            masterMind.layer = LayerMask.NameToLayer("Ground");
             GameObject selfie = Pickup("Seflie_Debuff", PowerUp.Selfie, prefabs);
             selfie.GetComponent<PowerUpController>().isDebuff = true;
             return new[]
@@ -398,7 +400,7 @@ namespace Example
                 cart.gameObject,
                 Obstacle("ArmadiettoApertoSinistra_Prefab", prefabs, ObstacleType.ApriArmadietto, new Vector3(1f, 2f, 1f), true).gameObject,
                 Obstacle("ArmadiettoApertoDestra_Prefab", prefabs, ObstacleType.ApriArmadietto, new Vector3(1f, 2f, 1f), true).gameObject,
-                Obstacle("MasterMind", prefabs, ObstacleType.Ground, new Vector3(2.5f, 1f, 6f), false).gameObject,
+                masterMind,
                 doors.gameObject,
                 selfie,
             };
@@ -441,21 +443,21 @@ namespace Example
             return go;
         }
 
-        /// <summary>What the rooms hold of their own: a pillar that hits, the bar's counter and stool,
+        /// <summary>What the rooms hold of their own: a pillar that hits, the bar's counter and stools,
         /// its coffee machine and the trolley that runs you over, the muffin coin line, the
-        /// bathroom's obstacle cleaner.</summary>
+        /// obstacle cleaner that keeps the bathroom's back room clear. Each leaves a lane free.</summary>
         static void RoomPieces(GameObject[] tiles)
         {
-            Box(Go("Disabler", tiles[0].transform, new Vector3(0f, 0f, 15f)), new Vector3(9f, 3f, 30f), true).gameObject.AddComponent<DisablerObstacle>();
-            Box(Go("Colonna", tiles[1].transform, new Vector3(4.5f, 0f, 15f)), new Vector3(1f, 3f, 1f), true).gameObject.AddComponent<HitScript>();
+            Box(Go("Disabler", tiles[0].transform, new Vector3(0f, 0f, 24f)), new Vector3(9f, 3f, 12f), true).gameObject.AddComponent<DisablerObstacle>();
+            Box(Go("Colonna", tiles[1].transform, new Vector3(3f, 0f, 13f)), new Vector3(1f, 3f, 1f), true).gameObject.AddComponent<HitScript>();
             GameObject line = Go("MonetaMuffin", tiles[1].transform);
             line.AddComponent<LineCoinMuffin>();
             for (int i = 0; i < 5; i++) Coin(line.transform, new Vector3(0f, 3f, 5f + 4f * i));
-            Obstacle("bancone", tiles[2].transform, ObstacleType.DeadCollider, new Vector3(1.5f, 1.2f, 6f), false).transform.localPosition = new Vector3(4.5f, 0f, 12f);
+            Obstacle("bancone", tiles[2].transform, ObstacleType.DeadCollider, new Vector3(1.5f, 1.2f, 6f), false).transform.localPosition = new Vector3(3f, 0f, 12f);
             for (int i = 0; i < 2; i++)
             {
                 ObstacleController stool = Obstacle("sgabello", tiles[2].transform, ObstacleType.Sgabello, new Vector3(0.6f, 0.8f, 0.6f), false);
-                stool.transform.localPosition = new Vector3(3f, 0f, 20f + 1.5f * i);
+                stool.transform.localPosition = new Vector3(3f, 0f, 17.5f + 1.5f * i);
                 stool.gameObject.layer = LayerMask.NameToLayer("Sgabelli");
                 stool.gameObject.AddComponent<Rigidbody>();
             }

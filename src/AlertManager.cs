@@ -1,10 +1,11 @@
 /*
  * The app's message box and loading panel, kept across scenes. An alert shows one message with a
  * close button, or with a confirm button too; each button hides the alert and runs the callback
- * its caller passed.
+ * its caller passed. A scene opens without the loading panel of the screen that left it.
  */
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class AlertManager : MonoBehaviour
@@ -26,6 +27,7 @@ public class AlertManager : MonoBehaviour
         {
             instance = this;
             DontDestroyOnLoad(this);
+            SceneManager.sceneLoaded += (scene, mode) => HideLoading();
         }
         else if (instance != this)
         {

@@ -3,9 +3,10 @@
  * magnet (the backpack, zaino) pulls the coins near the player in. Pickups come from pools, at
  * most one power-up and one debuff on the track at a time: a power-up (magnet, x2, muffin,
  * sandwitch; no muffin in the bathroom, where the player can't fly) or a debuff (the nota, which
- * swaps left and right). The muffin lets the player fly, the sandwitch brings the speed back to
- * the start. Timed power-ups count in usingPowerUp while they last. Its transform follows the
- * player, so pickups left behind it hide themselves.
+ * swaps left and right). The muffin lets the player fly over the muffin coin lines of the tiles on
+ * the track, which show while it lasts; the sandwitch brings the speed back to the start. Timed
+ * power-ups count in usingPowerUp while they last. Its transform follows the player, so pickups
+ * left behind it hide themselves.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -171,11 +172,23 @@ public class CoinManager : MonoBehaviour
         player._rigidbody.useGravity = false;
         player._rigidbody.velocity = new Vector3(player._rigidbody.velocity.x, 0f, player._rigidbody.velocity.z);
         player.transform.position = new Vector3(player.transform.position.x, flyHeight, player.transform.position.z);
-        yield return new WaitForSeconds(powerUpTime);
+        for (float left = powerUpTime; left > 0f; left -= Time.deltaTime)
+        {
+            ShowMuffinCoins(true);
+            yield return null;
+        }
+        ShowMuffinCoins(false);
         player.flying = false;
         player._rigidbody.useGravity = true;
         muffinIsActiveOrEnable = false;
         usingPowerUp--;
+    }
+
+    void ShowMuffinCoins(bool show)
+    {
+        foreach (TileScriptDalletia tile in TileManager.instance.activeTile)
+            foreach (LineCoinMuffin line in tile.GetComponentsInChildren<LineCoinMuffin>(true))
+                line.gameObject.SetActive(show);
     }
 
     IEnumerator Nota()

@@ -237,7 +237,9 @@ public class MultiplayerTests : OnlineTest
         Assert.False(Ui("Multiplayer/Pending1").activeSelf);
 
         Click("Multiplayer/Pending0/Play");
+        Assert.True(AlertManager.instance.loading_Pnl.activeSelf);
         Reloaded();
+        Assert.False(AlertManager.instance.loading_Pnl.activeSelf);
         Assert.Equal(MatchType.Multiplayer_second, SceneController.instance.matchType);
         Assert.Equal(4242, SceneController.instance.seed);
         Assert.Equal(fromMarco, SceneController.instance.id_match);

@@ -190,6 +190,27 @@ public class RunnerTests : OnlineTest
     }
 
     [Fact]
+    public void J5_an_obstacle_served_into_the_bathroom_back_room_is_hidden_by_its_disabler()
+    {
+        Play();
+        TileScriptDalletia bagno;
+        while ((bagno = TileManager.instance.activeTile.FirstOrDefault(t => t.nome == Tile.Bagno)) == null)
+        {
+            TileManager.instance.AddTile();
+            TileManager.instance.RemoveTile();
+        }
+        player.transform.position = bagno.transform.position - new Vector3(0f, 0f, 8f);
+        StandIn.Step(5);
+        Bounds back = bagno.transform.Find("Disabler").GetComponent<Collider>().bounds;
+        GameObject chair = Object.FindObjectsOfType<ObstacleController>().Single(o => back.Intersects(o.GetComponent<Collider>().bounds)).gameObject;
+        GameObject doors = Object.FindObjectsOfType<DoorObstacle>().Single(d => d.transform.position.z > bagno.transform.position.z).gameObject;
+        Assert.Equal("Sedia(Clone)", chair.name);
+        RunnerPhysics.Step();
+        Assert.False(chair.activeSelf);
+        Assert.True(doors.activeSelf);
+    }
+
+    [Fact]
     public void The_bathroom_doors_open_and_lower_the_camera_as_the_player_runs_through()
     {
         Play();
@@ -240,8 +261,19 @@ public class RunnerTests : OnlineTest
         Assert.Equal(3f, player.transform.position.y, 3);
         Swipe(Vector2.up);
         Assert.NotEqual("Jump", player.animator.state);
+        TileScriptDalletia room;
+        while ((room = TileManager.instance.activeTile.FirstOrDefault(t => t.GetComponentInChildren<LineCoinMuffin>(true))) == null)
+        {
+            TileManager.instance.AddTile();
+            TileManager.instance.RemoveTile();
+        }
+        StandIn.Step();
+        LineCoinMuffin line = room.GetComponentInChildren<LineCoinMuffin>();
+        int collected = coins.coinCollected;
+        player.transform.position = new Vector3(0f, 3f, line.transform.position.z + 3f);
+        Assert.True(Run(2f, () => coins.coinCollected == collected + 5));
         StandIn.RunFor(10f);
-        Assert.False(player.flying || coins.muffinIsActiveOrEnable);
+        Assert.False(player.flying || coins.muffinIsActiveOrEnable || line.gameObject.activeSelf);
 
         Ahead(Serve(PowerUp.Nota), 2f);
         Run(0.3f);
