@@ -63,6 +63,17 @@ public class RunnerTests : OnlineTest
         return go;
     }
 
+    /// <summary>Tiles added and removed until one of this kind is on the track.</summary>
+    static TileScriptDalletia OnTrack(Tile kind)
+    {
+        while (!TileManager.instance.activeTile.Exists(t => t.nome == kind))
+        {
+            TileManager.instance.AddTile();
+            TileManager.instance.RemoveTile();
+        }
+        return TileManager.instance.activeTile.Find(t => t.nome == kind);
+    }
+
     /// <summary>A pickup of this type as ObjectController asks CoinManager for one; the others go back to their pool.</summary>
     static GameObject Serve(PowerUp type)
     {
@@ -193,12 +204,7 @@ public class RunnerTests : OnlineTest
     public void J5_an_obstacle_served_into_the_bathroom_back_room_is_hidden_by_its_disabler()
     {
         Play();
-        TileScriptDalletia bagno;
-        while ((bagno = TileManager.instance.activeTile.FirstOrDefault(t => t.nome == Tile.Bagno)) == null)
-        {
-            TileManager.instance.AddTile();
-            TileManager.instance.RemoveTile();
-        }
+        TileScriptDalletia bagno = OnTrack(Tile.Bagno);
         player.transform.position = bagno.transform.position - new Vector3(0f, 0f, 8f);
         StandIn.Step(5);
         Bounds back = bagno.transform.Find("Disabler").GetComponent<Collider>().bounds;
@@ -261,12 +267,7 @@ public class RunnerTests : OnlineTest
         Assert.Equal(3f, player.transform.position.y, 3);
         Swipe(Vector2.up);
         Assert.NotEqual("Jump", player.animator.state);
-        TileScriptDalletia room;
-        while ((room = TileManager.instance.activeTile.FirstOrDefault(t => t.GetComponentInChildren<LineCoinMuffin>(true))) == null)
-        {
-            TileManager.instance.AddTile();
-            TileManager.instance.RemoveTile();
-        }
+        TileScriptDalletia room = OnTrack(Tile.CommonArea);
         StandIn.Step();
         LineCoinMuffin line = room.GetComponentInChildren<LineCoinMuffin>();
         int collected = coins.coinCollected;
@@ -533,12 +534,7 @@ public class RunnerTests : OnlineTest
         Play();
         Swipe(Vector2.right);
         StandIn.RunFor(1f);
-        while (!Object.FindObjectsOfType<ObstacleController>().Any(o => o.type == ObstacleType.Sgabello))
-        {
-            TileManager.instance.AddTile();
-            TileManager.instance.RemoveTile();
-        }
-        Rigidbody[] stools = Object.FindObjectsOfType<ObstacleController>().Where(o => o.type == ObstacleType.Sgabello).Select(o => o.GetComponent<Rigidbody>()).OrderBy(s => s.position.z).Take(2).ToArray();
+        Rigidbody[] stools = OnTrack(Tile.Caffetteria).GetComponentsInChildren<ObstacleController>().Where(o => o.type == ObstacleType.Sgabello).Select(o => o.GetComponent<Rigidbody>()).ToArray();
         player.transform.position = new Vector3(3f, 0f, stools[0].position.z - 2f);
         Assert.True(Run(0.5f, () => player.isDead));
         Assert.All(stools, s => Assert.True(s.velocity.magnitude > 1f));
@@ -550,12 +546,7 @@ public class RunnerTests : OnlineTest
         Play();
         Swipe(Vector2.left);
         StandIn.RunFor(1f);
-        while (!Object.FindObjectOfType<DeadScript>())
-        {
-            TileManager.instance.AddTile();
-            TileManager.instance.RemoveTile();
-        }
-        Transform trolley = Object.FindObjectOfType<DeadScript>().transform;
+        Transform trolley = OnTrack(Tile.Caffetteria).GetComponentInChildren<DeadScript>().transform;
         player.transform.position = new Vector3(-3f, 0f, trolley.position.z - 2f);
         Assert.True(Run(0.5f, () => player.isDead));
         Assert.Equal((int)DeadType.Drive, player.animator.GetInteger("nDead"));
