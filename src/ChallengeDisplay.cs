@@ -26,10 +26,12 @@ public class ChallengeDisplay : MonoBehaviour
     public  TextMeshProUGUI leaderboardRank, leaderboardRankText, leaderboardNicknameText, leaderboardPrizeText, leaderboardPrize;
     public NetworkManager networkManager;
     RectTransform myTransform;
+    UnityEngine.Events.UnityAction deleteListener;
 
     private void Awake()
     {
         myTransform = GetComponent<RectTransform>();
+        deleteListener = delegate { networkManager.Delete_challenge(id); };
     }
 
     private void Start()
@@ -39,10 +41,11 @@ public class ChallengeDisplay : MonoBehaviour
 
     IEnumerator Insert_challenge_log()
     {
-        // The button is shared, so every row that runs this adds its own listener, and all of them
-        // fire on one click until RemoveAllListeners clears them.
+        // The button is shared, so the row that runs this last takes it over: one click deletes
+        // one challenge.
         yield return new WaitForSeconds(2);
-        HomeUIManager.Instance.delete.onClick.AddListener(delegate {networkManager.Delete_challenge(id); });
+        HomeUIManager.Instance.delete.onClick.RemoveAllListeners();
+        HomeUIManager.Instance.delete.onClick.AddListener(deleteListener);
     }
 
 
@@ -94,8 +97,7 @@ public class ChallengeDisplay : MonoBehaviour
             Destroy(this.gameObject);
         }
         // Shows delete when the state names the user's own slot, for example whoiam 2 with
-        // player_2_played. Otherwise it hides the button and strips every listener, including
-        // those added by other rows.
+        // player_2_played. Otherwise it hides the button and removes this row's own listener.
         if ((2 == challenge.whoiam && challenge.state == "player_2_played") || (1 == challenge.whoiam && challenge.state == "player_1_played"))
         {
             HomeUIManager.Instance.delete.gameObject.SetActive(true);
@@ -104,7 +106,7 @@ public class ChallengeDisplay : MonoBehaviour
         else
         {
             HomeUIManager.Instance.delete.gameObject.SetActive(false);
-            HomeUIManager.Instance.delete.onClick.RemoveAllListeners();
+            HomeUIManager.Instance.delete.onClick.RemoveListener(deleteListener);
             
         }
         
@@ -163,9 +165,9 @@ public class ChallengeDisplay : MonoBehaviour
         }
 
         // ParseExact needs slash-separated month, day and four-digit year, with one- or two-digit
-        // month and day, read in the current culture because the provider is null. Any other shape
+        // month and day, read in the invariant culture as the server writes it. Any other shape
         // throws FormatException.
-        DateTime dateTime = DateTime.ParseExact(challenge.date, "M/d/yyyy", null);
+        DateTime dateTime = DateTime.ParseExact(challenge.date, "M/d/yyyy", System.Globalization.CultureInfo.InvariantCulture);
         string timeLeft = TimeUtils.GetTimeLeft(dateTime);
         if (finished)
             timeLeft = "Challenge\nfinished.";
@@ -177,15 +179,15 @@ public class ChallengeDisplay : MonoBehaviour
         // The rank number starts hidden. It is shown only for an unfinished challenge whose
         // opponent is found in the loaded leaderboard.
         leaderboardRank.gameObject.SetActive(false);
-        leaderboardRankText.text = "#" + challenge.rival_leaderboard.ToString();
+        // Picks the opponent's value: the rival's when the user is the challenger, otherwise
+        // the challenger's.
+        int leaderboardId = challenge.challenger_id == NetworkManager.User.id ? challenge.rival_leaderboard : challenge.challenger_leaderboard;
+        leaderboardRankText.text = "#" + leaderboardId.ToString();
 
         if (finished)
-            leaderboardRank.text = "" + challenge.rival_leaderboard.ToString();
+            leaderboardRank.text = "" + leaderboardId.ToString();
         else
         {
-            // Picks the opponent's value: the rival's when the user is the challenger, otherwise
-            // the challenger's.
-            int leaderboardId = challenge.challenger_id == NetworkManager.User.id ? challenge.rival_leaderboard : challenge.challenger_leaderboard;
             int entry = FindEntryBinarySearch(Leaderboard.leaderboard, (leaderboardId));
 
             if (entry != -1)

@@ -33,12 +33,12 @@ public class ChallengesManager : ManagerSingletone<ChallengesManager>
         List<string> tmpSeenChallenges = new List<string>();
         foreach (KeyValuePair<string, object> entry in challenges)
         {
-            if (entry.Value != null)
+            if (entry.Value != null && entry.Key != "used")
             {
                 number++;
-                // Each non-null value is unboxed as int and picks prefab AC(value+1), so 0 loads
-                // AC1. A non-int value throws InvalidCastException, and a missing prefab fails at
-                // achievement.name.
+                // Each non-null value but the used list is unboxed as int and picks prefab
+                // AC(value+1), so 0 loads AC1. A non-int value throws InvalidCastException, and a
+                // missing prefab fails at achievement.name.
                 int js = (int)challenges[entry.Key];
                 BaseAchievement achievement = Resources.Load("Animations/Prefabs/Achievements/AC" + (js + 1), typeof(BaseAchievement)) as BaseAchievement;
                 if (!seenChallenges.Contains(achievement.name))

@@ -72,7 +72,7 @@ public class Match_Completed : MonoBehaviour
         }
 
         win1.SetActive((ChallengeController.IAmWinner(c)));
-        win2.SetActive((false));
+        win2.SetActive(ChallengeController.IAmChallenger(c) ? ChallengeController.winnerIsRival(c) : ChallengeController.winnerIsChallenger(c));
     }
 
     private void SetScoreBar(int scoreA, int scoreB)

@@ -89,14 +89,14 @@ public class StudioScreensTests : OnlineTest
         Assert.Equal("AC2(Clone)", home.achievement.GetComponentInChildren<BaseAchievement>().name);
         Assert.False(challenges.completed.gameObject.activeSelf);
 
-        Dictionary<string, object> four = Done(0, 1, 2);
-        four["used"] = 3;
+        Dictionary<string, object> four = Done(0, 1, 2, 3);
+        four["used"] = "0, 3";
         challenges.DisplayChallenges(four);
         Assert.Equal("4/4", challenges.numeroChallengeGiocate.text);
         Assert.Equal(4, Played(audio.ok));
         Assert.True(challenges.completed.gameObject.activeSelf);
-        Assert.Equal("3", UserInfoManager.Instance.user.getCompleteMinigames());
-        Assert.True(StandIn.RunUntil(() => StandIn.Logs.Any(l => l.Contains("{\"complete_minigames\":\"3\"}")), 5));
+        Assert.Equal("0,3", UserInfoManager.Instance.user.getCompleteMinigames());
+        Assert.True(StandIn.RunUntil(() => StandIn.Logs.Any(l => l.Contains("{\"complete_minigames\":\"0,3\"}")), 5));
 
         challenges.Display_Challenges(new Dictionary<string, bool> { { "a", false }, { "b", true } });
         Assert.Equal(new[] { "AC2" }, challenges.seenChallenges);
@@ -146,11 +146,19 @@ public class StudioScreensTests : OnlineTest
     public void J30_DisplayChallenge_fills_the_row_and_wires_the_shared_delete_button()
     {
         Home();
-        string created = null;
-        ServerAPI.instance.Post("challenges", new Dictionary<string, string> { { "seed", "2" }, { "rival_id", "2" } }, true, www => created = www.downloadHandler.text);
-        Assert.True(StandIn.RunUntil(() => created != null, 5));
+        var ids = new List<string>();
+        for (int i = 0; i < 2; i++)
+        {
+            string created = null;
+            ServerAPI.instance.Post("challenges", new Dictionary<string, string> { { "seed", "2" }, { "rival_id", "2" } }, true, www => created = www.downloadHandler.text);
+            Assert.True(StandIn.RunUntil(() => created != null, 5));
+            ids.Add(JsonUtility.FromJson<Challenge>(created).id.ToString());
+        }
+        ChallengeDisplay other = Row();
+        other.id = ids[0];
+        other.DisplayChallenge(Match(0, "player_1_played", 1), new ChallengeUserData());
         ChallengeDisplay row = Row();
-        row.id = JsonUtility.FromJson<Challenge>(created).id.ToString();
+        row.id = ids[1];
 
         row.DisplayChallenge(Match(0, "player_1_played", 1), new ChallengeUserData { money = 30 });
         Assert.Equal("Minigame_balance_empty_05", Sprite(row.challengeTypeImage));
@@ -178,7 +186,7 @@ public class StudioScreensTests : OnlineTest
         Assert.True(StandIn.RunUntil(() => StandIn.Logs.Count > logs, 5));
         ServerAPI.instance.Challenge("waitingOrPlayable", (UnityEngine.Networking.UnityWebRequest www) => open = www.downloadHandler.text);
         Assert.True(StandIn.RunUntil(() => open != null, 5));
-        Assert.Equal("[]", open);
+        Assert.Equal(new[] { ids[0] }, JsonHelper.FromJson<Challenge>("{\"Items\":" + open + "}").Select(c => c.id.ToString()));
     }
 
     [Fact]
@@ -190,14 +198,17 @@ public class StudioScreensTests : OnlineTest
         c.challenger_leaderboard = 70;
         bool clicked = false;
         home.delete.onClick.AddListener(() => clicked = true);
+        CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
         row.DisplayChallenge(c, new ChallengeUserData());
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        Assert.StartsWith("Ends in 1d ", row.challangeDateText.text);
         Assert.False(row.leaderboardRank.gameObject.activeSelf);
-        Assert.Equal("#95", row.leaderboardRankText.text);
+        Assert.Equal("#70", row.leaderboardRankText.text);
         Assert.Equal("dipendente_01", Sprite(row.rivalIcon));
         Assert.Equal("678", row.yourScoreText.text);
         Assert.False(home.delete.gameObject.activeSelf);
         home.delete.onClick.Invoke();
-        Assert.False(clicked);
+        Assert.True(clicked);
     }
 
     [Fact]
