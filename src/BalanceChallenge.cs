@@ -222,7 +222,7 @@ public class BalanceChallenge : TimedChallenge
 
                 float pushLength = UnityEngine.Random.Range(minPushLength, maxPushLength);
 
-                t += Time.deltaTime / totalTime;
+                t += (pushDelay + pushLength) / totalTime;
                 pushForce = MathBang.Lerp(minPushForce, maxPushForce, t) * dir;
 
                 yield return Timer(1, pushLength, dir);

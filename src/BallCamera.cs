@@ -12,6 +12,7 @@ public class BallCamera : MonoBehaviour
     private void Awake()
     {
         startEuler = transform.eulerAngles;
+        if (startEuler.x > 180) startEuler.x -= 360;
         targetEuler = startEuler;
     }
 
@@ -22,6 +23,7 @@ public class BallCamera : MonoBehaviour
 	    var euler = transform.eulerAngles;
 	    transform.LookAt(lookTarget);
 	    targetEuler = transform.eulerAngles;
+	    if (targetEuler.x > 180) targetEuler.x -= 360;
 	    transform.eulerAngles = euler;
 
         var dt = rotDampTime;
@@ -36,7 +38,7 @@ public class BallCamera : MonoBehaviour
 
         var targetRot = Quaternion.Euler(targetEuler);
 
-        transform.rotation = Quaternion.Slerp(transform.rotation, targetRot, dt * Time.fixedDeltaTime);
+        transform.rotation = Quaternion.Slerp(transform.rotation, targetRot, dt * Time.deltaTime);
 	}
 
     public void SwitchTarget(Transform target)

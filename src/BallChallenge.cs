@@ -213,7 +213,7 @@ public class BallChallenge : TimedChallenge
     public void Deflate()
     {
         /// Reduces the size of the current balloon
-        float changeRate = deflateRates[currentIndex] * control * Time.fixedDeltaTime;
+        float changeRate = deflateRates[currentIndex] * control * Time.deltaTime;
         blendShapeWeight = MathBang.Clamp01(blendShapeWeight + changeRate);
         currentBall.SetBlendShapeWeight(blendShape, blendShapeWeight * 100.0f);
     }
@@ -498,7 +498,7 @@ public class BallChallenge : TimedChallenge
         string[] challengeResults = { "PALLONI GONFIATI", "BONUS" };
 
         // Compute the points
-        int finalBonus = (int)((((float)inflatedBalls - deflatedBalls) / (inflatedBalls + deflatedBalls)) * bonusRate + bonusRate * levelManager.DifficultyCoeff);
+        int finalBonus = (int)((((float)inflatedBalls - deflatedBalls) / Mathf.Max(1, inflatedBalls + deflatedBalls)) * bonusRate + bonusRate * levelManager.DifficultyCoeff);
         if (finalBonus < 0) finalBonus = 0;
 
         // Result panel values

@@ -60,6 +60,7 @@ public class Egg : MonoBehaviour {
 		StopAllCoroutines();
 
 		gameObject.SetActive(false);
+		Destroy(gameObject);
 	}
 
 	public System.Collections.IEnumerator Fly(Vector2 direction, float yMax, float flyTime, float range) {

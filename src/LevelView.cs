@@ -190,6 +190,7 @@ public class LevelView : MonoBehaviour {
 			}
 
 			yield return experienceBar.StartCoroutine(FillBar(currentCompl, compl, compl));
+			UpdatePrice(prc);
 		}
 
 		if(reportSocial) {

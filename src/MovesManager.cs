@@ -207,6 +207,8 @@ public class MovesManager : MonoBehaviour
 
         started = false;
         paused = false;
+        remaining = 0;
+        availImages.Clear();
     }
 
     public void SetGoodSize(float value)

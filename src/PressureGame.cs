@@ -215,7 +215,7 @@ public class PressureGame : MonoBehaviour
     IEnumerator PressureExit()
     {
         pressureBar.StartCoroutine(GUIAnimator.EasingMove(pressureBar, Vector3.zero, Vector3.up * 2002, EasingFunction.Ease.EaseOutExpo, 0.6f));
-        handle.StartCoroutine(GUIAnimator.EasingMove(handle, handle.rectTransform.position, Vector3.down * 2002, EasingFunction.Ease.EaseOutExpo, 0.6f));
+        handle.StartCoroutine(GUIAnimator.EasingMove(handle, handle.rectTransform.localPosition, Vector3.down * 2002, EasingFunction.Ease.EaseOutExpo, 0.6f));
 
         yield return panel.StartCoroutine(GUIAnimator.FadeOut(panel, Vector3.zero, 1f));
         panel.gameObject.SetActive(false);

@@ -106,7 +106,7 @@ public class ScrollingImage : MonoBehaviour
 
     public void Reset()
     {
-        image.rectTransform.position    = startPos;
+        image.rectTransform.localPosition = startPos;
         image.rectTransform.localScale  = startScale;
         image.color = new Color(image.color.r, image.color.g, image.color.b, 0f);
 

@@ -18,8 +18,8 @@ public class Spoon : MonoBehaviour {
 
         while(t < launchTime)
         {
-            var baseX = EasingFunction.EaseOutElastic(baseEndRot.x, baseStartRot.x, t);
-            var spintaX = EasingFunction.EaseOutElastic(spintaEndRot.x, spintaStartRot.x, t);
+            var baseX = EasingFunction.EaseOutElastic(baseEndRot.x, baseStartRot.x, t / launchTime);
+            var spintaX = EasingFunction.EaseOutElastic(spintaEndRot.x, spintaStartRot.x, t / launchTime);
 
             baseBone.localEulerAngles = new Vector3(baseX, 0, 0);
             spintaBone.localEulerAngles = new Vector3(spintaX, 0, 0);

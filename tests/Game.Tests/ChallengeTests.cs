@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Com.MidaTo.Math;
 using Example;
 using UnityEngine;
@@ -162,6 +163,30 @@ public class ChallengeTests : OnlineTest
     }
 
     [Fact]
+    public void J24_the_balloon_deflates_and_the_camera_turns_as_fast_at_any_frame_rate()
+    {
+        var ball = Play<BallChallenge>("Ball");
+        var balloon = ball.GetComponentsInChildren<SkinnedMeshRenderer>().Single();
+        ChallengeRun.Pump();
+        StandIn.Step();
+        (float, float) InAFifthOfASecond(float frameTime)
+        {
+            StandIn.FrameTime = frameTime;
+            Quaternion turnedAway = Quaternion.Euler(0f, 20f, 0f);
+            ball.cam.transform.rotation = turnedAway;
+            float weight = balloon.blendShapeWeights.Values.Max();
+            StandIn.Step(Mathf.RoundToInt(0.2f / frameTime));
+            return (balloon.blendShapeWeights.Values.Max() - weight, Quaternion.Angle(turnedAway, ball.cam.transform.rotation));
+        }
+        var (deflated, turned) = InAFifthOfASecond(0.02f);
+        var (deflatedFaster, turnedFaster) = InAFifthOfASecond(0.01f);
+        Assert.InRange(deflated, 3f, 9f);
+        Assert.Equal(deflated, deflatedFaster, 0.1f);
+        Assert.InRange(turned, 0.5f, 1f);
+        Assert.Equal(turned, turnedFaster, 0.05f);
+    }
+
+    [Fact]
     public void J25_moves_scroll_and_swipes_are_judged_too_soon_perfect_wrong_or_missed_until_the_last_move()
     {
         var dance = Play<DanceChallenge>("Dance");
@@ -185,6 +210,27 @@ public class ChallengeTests : OnlineTest
     }
 
     [Fact]
+    public void J25_a_restart_mid_game_plays_the_new_moves_to_the_finish_screen()
+    {
+        var dance = Play<DanceChallenge>("Dance");
+        StandIn.RunFor(5f);
+        Click(GameObject.Find("Canvas").transform, "Pause");
+        Click(dance.pauseMenu.transform, "Tutorial");
+        Click(dance.pauseMenu.transform, "Restart");
+        StandIn.RunFor(4.1f);
+        var tutorial = TutorialManager.Instance;
+        ChallengeRun.TutorialSwipe(tutorial, (DanceMove)Array.FindIndex(tutorial.directions, d => d.activeSelf));
+        Assert.True(StandIn.RunUntil(() => tutorial.tutorialPanels[1].activeSelf, 2f));
+        Click(tutorial.tutorialPanels[1].transform, "Ok");
+        ScrollingImage InBand() { return Object.FindObjectsOfType<ScrollingImage>().FirstOrDefault(i => i.transform.localPosition.y < -535f && i.transform.localPosition.y > -585f); }
+        Assert.True(StandIn.RunUntil(() => InBand() != null, 20f));
+        ChallengeRun.Swipe(InBand().move);
+        StandIn.Step(5);
+        Assert.True(dance.perfectText.gameObject.activeSelf);
+        Assert.Equal(new[] { "0", "1", "0", "+25", "35" }, Finish(dance));
+    }
+
+    [Fact]
     public void J26_taps_push_the_balance_away_from_their_side_and_past_0_9_the_bucket_falls()
     {
         var balance = Play<BalanceChallenge>("Balance");
@@ -204,6 +250,21 @@ public class ChallengeTests : OnlineTest
     }
 
     [Fact]
+    public void J26_pushes_grow_toward_the_strongest_by_the_end_of_the_game()
+    {
+        var balance = Play<BalanceChallenge>("Balance");
+        FieldInfo push = typeof(BalanceChallenge).GetField("pushForce", BindingFlags.NonPublic | BindingFlags.Instance);
+        float strongest = 0f;
+        while (balance.timeLeft > 1)
+        {
+            balance.balance = 0f;
+            StandIn.Step();
+            strongest = Mathf.Max(strongest, Mathf.Abs((float)push.GetValue(balance)));
+        }
+        Assert.InRange(strongest, 6f, balance.maxPushForce);
+    }
+
+    [Fact]
     public void J27_a_drag_from_the_spoon_throws_the_egg_hits_and_misses_count_until_time_out()
     {
         var egg = Play<EggChallenge>("Egg");
@@ -220,6 +281,20 @@ public class ChallengeTests : OnlineTest
         StandIn.Step();
         Assert.True(egg.missedText.gameObject.activeSelf);
         Assert.Equal(new[] { "2", "1", "+27", "37" }, Finish(egg));
+    }
+
+    [Fact]
+    public void J27_a_touch_on_the_flying_egg_before_the_next_is_on_the_spoon_throws_nothing()
+    {
+        var egg = Play<EggChallenge>("Egg");
+        StandIn.FrameTime = 0.01f;
+        Egg first = ChallengeRun.Throw(egg);
+        StandIn.Step();
+        Vector2 at = egg.cam.WorldToScreenPoint(first.transform.position);
+        foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended }) StandIn.Touch(at, phase);
+        StandIn.RunFor(1.5f);
+        Assert.Single(Object.FindObjectsOfType<Egg>(), e => e.time >= 0f);
+        Assert.Single(Object.FindObjectsOfType<Egg>(), e => e.time < 0f);
     }
 
     static void Click(Transform parent, string path) { parent.Find(path).GetComponent<Button>().OnPointerClick(null); }
@@ -358,6 +433,7 @@ public class ChallengeTests : OnlineTest
     [InlineData(4, 2, 0, 0, 6, "50", "+43")]
     [InlineData(0, 3, 1, 0, 4, "40", "+25")]
     [InlineData(1, 1, 3, 3, 8, "20", "+0")]
+    [InlineData(2, 0, 0, 0, 2, "10", "+18")]
     public void Dance_points_count_good_half_and_perfect_one_and_a_half_and_the_bonus_weighs_misses_and_wrongs(int good, int perfect, int wrong, int missed, int total, string points, string bonus)
     {
         var dance = Play<DanceChallenge>("Dance");
