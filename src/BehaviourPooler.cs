@@ -71,8 +71,8 @@ public class BehaviourPooler<T> : Pooler where T : MonoBehaviour
 		if(n == null)
 		{
 			n = go.AddComponent<NotificationComponent>();
-			n.pool = this;
 		}
+		n.pool = this;
 
 		return go.GetComponent<T>();
 	}

@@ -11,7 +11,7 @@ public class DisablerObstacle : MonoBehaviour
 
 	}
 
-	private void OnColliderEnter(Collision other)
+	private void OnCollisionEnter(Collision other)
 	{
 		if (other.transform.CompareTag("Ostacolo") && other.transform.parent == null)
 		{

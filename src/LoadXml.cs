@@ -1,5 +1,5 @@
 /*
- * Builds an obstacle layout on Awake. It reads an XML file into an ObstaclesManager, loads each
+ * Builds an obstacle layout on Awake. It reads its XML asset into an ObstaclesManager, loads each
  * named prefab from Resources, puts one instance per listed obstacle under this transform, then
  * removes this component.
  */
@@ -16,9 +16,7 @@ public class LoadXml : MonoBehaviour
     GameObject[] oggettiPrefab;
     public void Awake()
     {
-        // The file is read from disk under Application.dataPath using only the TextAsset's name,
-        // not the asset's own text.
-        ObstaclesManager obs = Deserialize<ObstaclesManager>("/" + xmlFile.name + ".xml");
+        ObstaclesManager obs = Deserialize<ObstaclesManager>(xmlFile.text);
 
 
 
@@ -47,14 +45,14 @@ public class LoadXml : MonoBehaviour
         Destroy(this);
     }
 
-    public static T Deserialize<T>(string path)
+    public static T Deserialize<T>(string xml)
     {
         var serializer = new XmlSerializer(typeof(T));
-        StreamReader reader = new StreamReader(Application.dataPath + path);
+        StringReader reader = new StringReader(xml);
         // DTD processing is prohibited and no resolver is set, so external entities in the file
         // are not fetched.
         XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
-        XmlReader xmlReader = XmlReader.Create(reader.BaseStream, settings);
+        XmlReader xmlReader = XmlReader.Create(reader, settings);
         T result = (T)serializer.Deserialize(xmlReader);
         xmlReader.Close();
         reader.Close();

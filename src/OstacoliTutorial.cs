@@ -20,6 +20,7 @@ public class OstacoliTutorial : MonoBehaviour {
 	private Vector3 currentSwipe;
 
 	private bool touched;
+	private bool inside;
 
 	public int index_tutorial_UI;
 
@@ -46,6 +47,7 @@ public class OstacoliTutorial : MonoBehaviour {
 	}
 
 	void OnTriggerExit(Collider other) {
+		inside = false;
 		if(index_tutorial_UI == tutorial_UI.Length -2){
 			istruzioni.SetActive(true);
 			StartCoroutine(StopSpeed());
@@ -59,7 +61,14 @@ public class OstacoliTutorial : MonoBehaviour {
 	}
 
 	void OnTriggerStay(Collider other) {
-		DetectSwipe();
+		inside = true;
+	}
+
+	// A touch phase lasts one frame and a frame may have no physics step, so the swipe is read
+	// here, each frame the player stays inside while the game runs.
+	void Update() {
+		if(inside && Time.timeScale > 0f)
+			DetectSwipe();
 	}
 
 

@@ -104,8 +104,8 @@ public class Pooler
 		if(n == null)
 		{
 			n = go.AddComponent<NotificationComponent>();
-			n.pool = this;
 		}
+		n.pool = this;
 
 		return go;
 	}

@@ -3,8 +3,10 @@
  * tutorials.
  */
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Com.MidaTo.Graphics.UI;
 using Com.MidaTo.Math;
 using Example;
 using UnityEngine;
@@ -401,6 +403,30 @@ public class ChallengeTests : OnlineTest
         Layout.Set(egg, "launchCount", launches);
         egg.GameOver();
         Assert.Equal(bonus, Finish(egg)[2]);
+    }
+
+    [Fact]
+    public void GUIAnimator_fades_and_moves_end_in_game_time_faded_out_at_the_end_or_in_real_time_when_told()
+    {
+        Image image = new GameObject("Label", typeof(Image)).GetComponent<Image>();
+        Vector3 end = new Vector3(0f, 100f, 0f);
+        Time.timeScale = 0.5f;
+        image.StartCoroutine(GUIAnimator.ShowAndFade(image, Vector3.zero, 0.1f, 0.1f, 0.1f, false));
+        StandIn.RunFor(0.5f);
+        Assert.InRange(image.color.a, 0.2f, 0.8f);
+        foreach (IEnumerator animation in new[] { GUIAnimator.ShowAndFade(image, end, 0.2f, false), GUIAnimator.ShowAndFade(image, end, 0.1f, 0.2f, false),
+            GUIAnimator.MoveAndFade(image, Vector3.zero, end, 0.2f, false), GUIAnimator.MoveAndFade(image, Vector3.zero, end, 0.1f, 0.2f, false), GUIAnimator.MoveAndFade(image, Vector3.zero, end, 0.2f) })
+        {
+            image.color = Color.white;
+            image.StartCoroutine(animation);
+            StandIn.RunFor(1f);
+            Assert.Equal((0f, end), (image.color.a, image.rectTransform.localPosition));
+        }
+        Time.timeScale = 0f;
+        image.color = Color.white;
+        image.StartCoroutine(GUIAnimator.ShowAndFade(image, end, 0.2f, true));
+        StandIn.RunFor(0.3f);
+        Assert.Equal(0f, image.color.a);
     }
 
     [Fact]

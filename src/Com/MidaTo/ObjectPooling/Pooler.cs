@@ -101,8 +101,8 @@ namespace Com.MidaTo.ObjectPooling
             if (component == null)
             {
                 component = prefabObject.AddComponent<NotificationComponent>();
-                component.pool = this;
             }
+            component.pool = this;
 
             return prefabObject;
         }

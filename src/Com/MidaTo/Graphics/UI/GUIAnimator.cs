@@ -235,15 +235,19 @@ namespace Com.MidaTo.Graphics.UI
             while (t < 1f)
             {
                 graph.color = MathBang.LerpAlpha(baseColor, 0f, t);
-                t += Time.deltaTime / time;
+                float step = Time.unscaledDeltaTime / time;
                 
                 if (!ignoreTimeScale)
                 {
-                    t *= Time.timeScale;
+                    step *= Time.timeScale;
                 }
+
+                t += step;
 
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
         }
 
         public static IEnumerator ShowAndFade(MaskableGraphic graph, Vector3 position, float opaqueTime, float fadeTime)
@@ -266,6 +270,8 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / fadeTime;
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
         }
 
         public static IEnumerator ShowAndFade(MaskableGraphic graph, Vector3 position, float opaqueTime, float fadeTime, bool ignoreTimeScale)
@@ -295,15 +301,19 @@ namespace Com.MidaTo.Graphics.UI
             while (t < 1f)
             {
                 graph.color = MathBang.LerpAlpha(baseColor, 0f, t);
-                t += Time.deltaTime / fadeTime;
+                float step = Time.unscaledDeltaTime / fadeTime;
 
                 if (!ignoreTimeScale)
                 {
-                    t *= Time.timeScale;
+                    step *= Time.timeScale;
                 }
+
+                t += step;
 
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
         }
 
         public static IEnumerator ShowAndFade(MaskableGraphic graph, Vector3 position, float fadeInTime, float opaqueTime, float fadeOutTime)
@@ -325,6 +335,9 @@ namespace Com.MidaTo.Graphics.UI
                 yield return new WaitForEndOfFrame();
             }
 
+            graph.color = MathBang.LerpAlpha(baseColor, 1f, 1f);
+            baseColor = graph.color;
+
             if (opaqueTime > 0f)
             {
                 yield return new WaitForSeconds(opaqueTime);
@@ -338,6 +351,8 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / fadeOutTime;
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
         }
 
         public static IEnumerator ShowAndFade(MaskableGraphic graph, Vector3 position, float fadeInTime, float opaqueTime, float fadeOutTime, bool ignoreTimeScale)
@@ -355,15 +370,20 @@ namespace Com.MidaTo.Graphics.UI
             while (t < 1f)
             {
                 graph.color = MathBang.LerpAlpha(baseColor, 1f, t);
-                t += Time.deltaTime / fadeInTime;
+                float step = Time.unscaledDeltaTime / fadeInTime;
 
                 if (!ignoreTimeScale)
                 {
-                    t *= Time.timeScale;
+                    step *= Time.timeScale;
                 }
+
+                t += step;
 
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 1f, 1f);
+            baseColor = graph.color;
 
             if (opaqueTime > 0f)
             {
@@ -382,15 +402,19 @@ namespace Com.MidaTo.Graphics.UI
             while (t < 1f)
             {
                 graph.color = MathBang.LerpAlpha(baseColor, 0f, t);
-                t += Time.deltaTime / fadeOutTime;
+                float step = Time.unscaledDeltaTime / fadeOutTime;
 
                 if (!ignoreTimeScale)
                 {
-                    t *= Time.timeScale;
+                    step *= Time.timeScale;
                 }
+
+                t += step;
 
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
         }
 
         public static IEnumerator Move(MaskableGraphic graph, Vector3 start, Vector3 end, float time)
@@ -404,6 +428,8 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.rectTransform.localPosition = end;
         }
 
         public static IEnumerator Move(RectTransform rect, Vector3 start, Vector3 end, float time)
@@ -417,6 +443,8 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
+
+            rect.localPosition = end;
         }
 
         public static IEnumerator MoveAndFade(MaskableGraphic graph, Vector3 start, Vector3 end, float fadeTime)
@@ -439,7 +467,8 @@ namespace Com.MidaTo.Graphics.UI
                 yield return new WaitForEndOfFrame();
             }
 
-            graph.color = baseColor;
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
+            graph.rectTransform.localPosition = end;
         }
 
         public static IEnumerator MoveAndFade(MaskableGraphic graph, Vector3 start, Vector3 end, float fadeTime, bool ignoreTimeScale)
@@ -458,15 +487,20 @@ namespace Com.MidaTo.Graphics.UI
             {
                 graph.color = MathBang.LerpAlpha(baseColor, 0f, t);
                 graph.rectTransform.localPosition = Vector3.Lerp(start, end, t);
-                t += Time.deltaTime / fadeTime;
+                float step = Time.unscaledDeltaTime / fadeTime;
                 
                 if (!ignoreTimeScale)
                 {
-                    t *= Time.timeScale;
+                    step *= Time.timeScale;
                 }
+
+                t += step;
 
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
+            graph.rectTransform.localPosition = end;
         }
 
         public static IEnumerator MoveAndFade(MaskableGraphic graph, Vector3 start, Vector3 end, float opaqueTime, float fadeTime)
@@ -493,6 +527,9 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / fadeTime;
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
+            graph.rectTransform.localPosition = end;
         }
 
         public static IEnumerator MoveAndFade(MaskableGraphic graph, Vector3 start, Vector3 end, float opaqueTime, float fadeTime, bool ignoreTimeScale)
@@ -523,15 +560,20 @@ namespace Com.MidaTo.Graphics.UI
             {
                 graph.color = MathBang.LerpAlpha(baseColor, 0f, t);
                 graph.rectTransform.localPosition = Vector3.Lerp(start, end, t);
-                t += Time.deltaTime / fadeTime;
+                float step = Time.unscaledDeltaTime / fadeTime;
 
                 if (!ignoreTimeScale)
                 {
-                    t *= Time.timeScale;
+                    step *= Time.timeScale;
                 }
+
+                t += step;
 
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
+            graph.rectTransform.localPosition = end;
         }
 
         public static IEnumerator EasingMove(MaskableGraphic graph, Vector3 start, Vector3 end, EasingFunction.Ease ease, float time)
@@ -573,6 +615,8 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
+
+            rect.localPosition = end;
         }
 
         public static IEnumerator EasingMoveFade(MaskableGraphic graph, Vector3 start, Vector3 end, EasingFunction.Ease ease, float fadeTime)
@@ -597,6 +641,9 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / fadeTime;
                 yield return new WaitForEndOfFrame();
             }
+
+            graph.color = MathBang.LerpAlpha(baseColor, 0f, 1f);
+            graph.rectTransform.localPosition = end;
         }
 
         public static IEnumerator Fill(Image image, float value, float time)
@@ -610,6 +657,8 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
+
+            image.fillAmount = value;
         }
 
         public static IEnumerator Fill(Image image, float current, float value, float time)
@@ -623,6 +672,8 @@ namespace Com.MidaTo.Graphics.UI
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
+
+            image.fillAmount = value;
         }
 
         public static IEnumerator Counter(Text text, string label, int value, float time)
