@@ -38,7 +38,7 @@ using System.Collections.Generic;
     {
         index = 0;
 
-        while (index <= size)
+        while (index < objQueue.Count)
         {
            GameObject go = objQueue.Dequeue();
            objQueue.Enqueue(go);

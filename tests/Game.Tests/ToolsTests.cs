@@ -51,7 +51,7 @@ public class ToolsTests : GameTest
         var level = new GameObject("Level");
         level.SetActive(false);
         level.transform.position = new Vector3(0, 0, 100);
-        level.AddComponent<LoadXml>().xmlFile = new TextAsset { name = "Ostacoli" };
+        level.AddComponent<LoadXml>().xmlFile = new TextAsset(System.IO.File.ReadAllText(Application.dataPath + "/Ostacoli.xml")) { name = "Livello" };
         level.SetActive(true);
         StandIn.Step();
         Transform[] placed = level.transform.GetAllChildDepth1();
@@ -103,6 +103,14 @@ public class ToolsTests : GameTest
             Assert.Equal(willGrow, item.GetObject() != null);
             first.SetActive(false);
             Assert.Same(first, item.GetObject());
+        }
+        Assert.NotNull(new ObjectPoolerItem(prefab, 0, true, null).GetObject());
+        GameObject marked = Prefab("Marked", typeof(ProjectionRenderer), typeof(SkinnedMeshRenderer), typeof(NotificationComponent), typeof(MidaTo.NotificationComponent));
+        foreach (Func<GameObject> next in Poolers(marked))
+        {
+            GameObject first = Serve(next);
+            first.SetActive(false);
+            Assert.Same(first, Serve(next));
         }
     }
 

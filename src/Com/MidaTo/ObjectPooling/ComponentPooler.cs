@@ -67,8 +67,8 @@ namespace Com.MidaTo.ObjectPooling
             if (component == null)
             {
                 component = prefabObject.AddComponent<NotificationComponent>();
-                component.pool = this;
             }
+            component.pool = this;
 
             return prefabObject.GetComponent<T>();
         }
