@@ -2,11 +2,11 @@
  * The engine's part the stand-in leaves to the host in the runner: it moves the player and the
  * preside by their rigidbodies' velocity and gravity, holds them on the floor, reports the
  * triggers and collisions between the player's capsule and what it overlaps (colliders taken as
- * their world bounds) with OnTriggerEnter/Stay/Exit and OnCollisionEnter, reports the colliders
- * that enter the bathrooms' obstacle cleaners (DisablerObstacle), and plays the animator
- * states the scripts wait for: a jump trigger enters the Jump state (JumpBehaviour), a slide
- * trigger the Slide state, whose clip lowers the capsule for 0.8 seconds and raises it again in
- * its last tenth of a second, before the Run state.
+ * their world bounds) with OnTriggerEnter/Stay/Exit and OnCollisionEnter and the colliders that
+ * enter the bathrooms' obstacle cleaners (DisablerObstacle), in the frames that have a physics
+ * step as the engine does, and plays the animator states the scripts wait for: a jump trigger
+ * enters the Jump state (JumpBehaviour), a slide trigger the Slide state, whose clip lowers the
+ * capsule for 0.8 seconds and raises it again in its last tenth of a second, before the Run state.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,6 +22,7 @@ namespace Example
         /// <summary>One frame of the player loop, then the physics and animation of that frame.</summary>
         public static void Step()
         {
+            float physicsTime = Time.fixedTime;
             StandIn.Step();
             Player player = Object.FindObjectOfType<Player>();
             if (player == null) { touching.Clear(); return; }
@@ -30,6 +31,7 @@ namespace Example
             PresideController preside = Object.FindObjectOfType<PresideController>();
             if (preside != null) Move(preside.GetComponent<Rigidbody>(), dt);
             Animate(player, dt);
+            if (Time.fixedTime == physicsTime) return;
             Contacts(player);
             Disablers(player._capsuleCollider);
         }

@@ -429,6 +429,7 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             logs.Clear(); urls.Clear(); remote.Clear(); resources.Clear();
             InternetReachable = true;
+            FrameTime = 0.02f;
             Application.quitRequested = false;
             OneSignal.Reset();
         }

@@ -214,6 +214,11 @@ public class RunnerTests : OnlineTest
         RunnerPhysics.Step();
         Assert.False(chair.activeSelf);
         Assert.True(doors.activeSelf);
+        var wall = new GameObject("Wall", typeof(BoxCollider), typeof(DisablerObstacle));
+        GameObject banco = TileManager.instance.obstaclePool[0].GetNext();
+        banco.SetActive(true);
+        wall.SendMessage("OnCollisionEnter", new Collision(banco));
+        Assert.False(banco.activeSelf);
     }
 
     [Fact]
@@ -410,6 +415,7 @@ public class RunnerTests : OnlineTest
         Assert.False(player.canControl);
         Assert.False(GameObject.Find("TileIniziale").transform.Find("Monete").gameObject.activeSelf);
         GameObject hand = Ui("SwipeHand");
+        StandIn.FrameTime = 0.01f;
         foreach (Vector2 swipe in new[] { Vector2.left, Vector2.right, Vector2.up, Vector2.down })
         {
             Assert.True(Run(3f, () => player.speed == 0f));
