@@ -72,7 +72,7 @@ public class CrowdManager : ManagerSingletone<CrowdManager>
     public int prenderpercorso(int distance, Spliner splinerest)
     {
         // Integer division means distance 20 gives a factor of 5, so a percent of 5 gives 25 and
-        // returns 30. Exactly 20 or exactly 40 falls through to 20.
+        // returns 30. Exactly 20 falls through to 20.
         double prenderpercorso = (100 / distance) * splinerest.result.percent;
         Debug.Log("prenderpercorso " + prenderpercorso);
         int returnVal = 20;
@@ -82,7 +82,7 @@ public class CrowdManager : ManagerSingletone<CrowdManager>
             return 30;
 
         }
-        if (prenderpercorso > 40)
+        if (prenderpercorso >= 40)
         {
             return 40;
         }

@@ -74,6 +74,7 @@ public class PosaController : MonoBehaviour {
 			success = false;
 		} finally {
 			UI_Canvas.enabled = true; //When we are done, always make the UI visible again!
+			Destroy(snap);
 			loading_Pnl.SetActive(true);
 			flashScript.CameraFlash(false);
 			AudioManager.instance.PlaySoundPlayer(flashAudio);

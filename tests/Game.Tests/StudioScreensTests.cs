@@ -270,7 +270,7 @@ public class StudioScreensTests : OnlineTest
     {
         CrowdManager crowd = Crowd();
         Spliner spliner = crowd.npcList[0].spliner;
-        foreach (var (percent, step) in new[] { (4.0, 20), (4.2, 30), (8.0, 20), (8.2, 40) })
+        foreach (var (percent, step) in new[] { (4.0, 20), (4.2, 30), (8.0, 40), (8.2, 40) })
         {
             spliner.result.percent = percent;
             Assert.Equal(step, crowd.prenderpercorso(20, spliner));
