@@ -84,7 +84,7 @@ public class BalanceChallenge : TimedChallenge
     {
         int randomSelection = UnityEngine.Random.Range(0,hallways.Length);
         
-        GameObject hw = GameObject.Instantiate(hallways[randomSelection], hwPos.position, hwPos.rotation) as GameObject;
+        GameObject hw = GameObject.Instantiate(hallways[randomSelection], hwPos.position, hwPos.rotation);
         hw.transform.parent = hwPos;
         hw.transform.localPosition = Vector3.zero;
 

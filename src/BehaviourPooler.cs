@@ -57,7 +57,7 @@ public class BehaviourPooler<T> : Pooler where T : MonoBehaviour
 
 	protected T IncreasePool()
 	{
-		GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
 		if(initializer != null)
 		{

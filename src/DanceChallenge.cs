@@ -430,14 +430,14 @@ public class DanceChallenge : TimedChallenge
     {
         if(goodCount + missedCount > 0)
         {
-            float firstBonus  = MathBang.Clamp01((float)(goodCount - missedCount)/(float)(goodCount + missedCount));
-            float secondBonus = MathBang.Clamp01((float)(perfectCount - wrongCount)/(float)Mathf.Max(1, perfectCount + wrongCount));
+            float firstBonus  = MathBang.Clamp01((float)(goodCount - missedCount)/(goodCount + missedCount));
+            float secondBonus = MathBang.Clamp01((float)(perfectCount - wrongCount)/Mathf.Max(1, perfectCount + wrongCount));
 
             return ((int)((firstBonus * 0.75f + secondBonus * 1.0f)/2.0f * bonusRate));
         }
         else
         {
-            return (int)(MathBang.Clamp01((float)(perfectCount - wrongCount)/ (float)totalCount) * bonusRate);
+            return (int)(MathBang.Clamp01((float)(perfectCount - wrongCount)/ totalCount) * bonusRate);
         }
     }
 

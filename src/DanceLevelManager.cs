@@ -25,7 +25,7 @@ public class DanceLevelManager : LevelManager
         protected set
         {
             level = value;
-            PlayerPrefs.SetInt("DanceLevel", (int)level);
+            PlayerPrefs.SetInt("DanceLevel", level);
         }
     }
 
@@ -39,7 +39,7 @@ public class DanceLevelManager : LevelManager
         protected set
         {
             experience = value;
-            PlayerPrefs.SetInt("DanceExperience", (int)experience);
+            PlayerPrefs.SetInt("DanceExperience", experience);
         }
     }
 
@@ -53,7 +53,7 @@ public class DanceLevelManager : LevelManager
         protected set
         {
             record = value;
-            PlayerPrefs.SetInt("DanceRecord", (int)record);
+            PlayerPrefs.SetInt("DanceRecord", record);
         }
     }
 
@@ -88,7 +88,7 @@ public class DanceLevelManager : LevelManager
         protected set
         {
             expCache = value;
-            PlayerPrefs.SetInt("DanceExpCache", (int)expCache);
+            PlayerPrefs.SetInt("DanceExpCache", expCache);
         }
     }
 

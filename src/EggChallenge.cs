@@ -446,7 +446,7 @@ public class EggChallenge : TimedChallenge {
 		ResetLineRenderer();
 
 		string[] labels = {"UOVA LANCIATE", "TIRI A SEGNO", "BONUS"};
-		int bonus = (int)((float)hitCount / (float)Mathf.Max(1, launchCount) * bonusRate + bonusRate * levelManager.DifficultyCoeff);
+		int bonus = (int)((float)hitCount / Mathf.Max(1, launchCount) * bonusRate + bonusRate * levelManager.DifficultyCoeff);
 		if (bonus < 0) bonus = 0;
 		int[] scores = {launchCount, hitCount, bonus};
 

@@ -80,7 +80,7 @@ public class LevelManager : MonoBehaviour {
 			Level = Level;
             ComputeLevelSettings();
 			// updating completition bar description
-			Completition = (float)(experience - expPrevLevel) / (float)(expToNextLevel - expPrevLevel);
+			Completition = (float)(experience - expPrevLevel) / (expToNextLevel - expPrevLevel);
 			return;
 		}
 
@@ -109,7 +109,7 @@ public class LevelManager : MonoBehaviour {
 		Level = level; // save changes only during the level, not when it's max.
 		
 		// updating completition bar description
-		Completition = (float)(experience - expPrevLevel) / (float)(expToNextLevel - expPrevLevel);
+		Completition = (float)(experience - expPrevLevel) / (expToNextLevel - expPrevLevel);
 	}
 
 	public void SendExperience(string challengeName, int exp) {
@@ -151,7 +151,7 @@ public class LevelManager : MonoBehaviour {
 
 	public virtual void ComputeLevelSettings() {
         CheckTutorial();
-        Price = PRICE_BASE + (int)(50 * (level - 1));
+        Price = PRICE_BASE + 50 * (level - 1);
         ComputeLevelExp();
 	}
 
@@ -169,7 +169,7 @@ public class LevelManager : MonoBehaviour {
 
         expPrevLevel = prevExp;
         expToNextLevel = expPrevLevel + (Mathf.FloorToInt(EXP_BASE * Mathf.Pow(EXP_INCREASE_COEFF, level - 1) / 100)) * PRICE_BASE;
-        Completition = (float)(experience - expPrevLevel) / (float)(expToNextLevel - expPrevLevel);
+        Completition = (float)(experience - expPrevLevel) / (expToNextLevel - expPrevLevel);
     }
 
 	protected virtual void RetrievePrefs() {

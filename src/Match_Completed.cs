@@ -80,7 +80,7 @@ public class Match_Completed : MonoBehaviour
         int sum = scoreA + scoreB;
         // The local share is scoreA / sum, and an even split is used when neither side scored. For
         // example, 30 vs 10 gives 1 - 10/40 = 0.75.
-        float valueA = sum == 0 ? 0.5f : 1 - (float)scoreB / (float)sum;
+        float valueA = sum == 0 ? 0.5f : 1 - (float)scoreB / sum;
 
 
         // Clamped to 0.1–0.9 so neither bar disappears; 50 vs 0 gives 1.0, which is clamped to

@@ -27,7 +27,7 @@ using System.Collections.Generic;
 	
 	void CreateItem() {
 		for(int i=0; i < size ; i++) {
-			GameObject go = GameObject.Instantiate(prefab) as GameObject;
+			GameObject go = GameObject.Instantiate(prefab);
 			go.transform.SetParent(parent);
             go.SetActive(false);
             objQueue.Enqueue(go);
@@ -53,7 +53,7 @@ using System.Collections.Generic;
        
         if (willGrow)
         {
-            GameObject newGo = GameObject.Instantiate(prefab) as GameObject;
+            GameObject newGo = GameObject.Instantiate(prefab);
 			newGo.transform.SetParent(parent);
             newGo.SetActive(false);
             objQueue.Enqueue(newGo);

@@ -89,7 +89,7 @@ public class Pooler
 
 	protected virtual GameObject IncreasePool()
 	{
-		GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject go = GameObject.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
 		if(initializer != null)
 		{

@@ -75,7 +75,7 @@ public class Principal : MonoBehaviour {
                 transform.rotation = waypoints[currentWP].rotation;
 
 
-                animator.SetFloat(AnimHashIDs.waypointFloat, (float)currentWP);
+                animator.SetFloat(AnimHashIDs.waypointFloat, currentWP);
 
                 if (currentWP == 0)
                     target = Vector3.down * 3;

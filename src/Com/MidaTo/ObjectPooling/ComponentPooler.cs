@@ -53,7 +53,7 @@ namespace Com.MidaTo.ObjectPooling
 
         protected T IncreasePool()
         {
-            GameObject prefabObject = (GameObject)Object.Instantiate(base.prefab, Vector3.zero, Quaternion.identity);
+            GameObject prefabObject = Object.Instantiate(base.prefab, Vector3.zero, Quaternion.identity);
 
             if (initializer != null)
             {
@@ -91,7 +91,7 @@ namespace Com.MidaTo.ObjectPooling
             enabledList.Remove(comp);
             if (base._realeaseMemory && AboveLimit())
             {
-                Object.Destroy((Object)gObj);
+                Object.Destroy(gObj);
             }
             else
             {

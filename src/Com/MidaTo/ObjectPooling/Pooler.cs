@@ -87,7 +87,7 @@ namespace Com.MidaTo.ObjectPooling
 
         protected virtual GameObject IncreasePool()
         {
-            GameObject prefabObject = (GameObject)Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
+            GameObject prefabObject = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
 
             if(initializer != null)
             {
@@ -112,7 +112,7 @@ namespace Com.MidaTo.ObjectPooling
             _enabledList.Remove(gObj);
             if (_realeaseMemory && AboveLimit())
             {
-                Object.Destroy((Object)gObj);
+                Object.Destroy(gObj);
             }
             else
             {
