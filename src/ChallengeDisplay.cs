@@ -81,7 +81,7 @@ public class ChallengeDisplay : MonoBehaviour
 
         bool finished = false;
         // If User.id and winner_id are both 0, this branch counts the challenge as won.
-        if ((NetworkManager.User.id == challenge.winner_id))
+        if (NetworkManager.User.id == challenge.winner_id)
         {
             finished = true;
             SetImage(challengeStateImage, Resources.Load("Sprites/ChallengePanel/challange_panel_win", typeof(Sprite)) as Sprite);

@@ -39,8 +39,8 @@ public class ChallengesManager : ManagerSingletone<ChallengesManager>
                 // Each non-null value but the used list is unboxed as int and picks prefab
                 // AC(value+1), so 0 loads AC1. A non-int value throws InvalidCastException, and a
                 // missing prefab fails at achievement.name.
-                int js = (int)challenges[entry.Key];
-                BaseAchievement achievement = Resources.Load("Animations/Prefabs/Achievements/AC" + (js + 1), typeof(BaseAchievement)) as BaseAchievement;
+                int index = (int)challenges[entry.Key];
+                BaseAchievement achievement = Resources.Load("Animations/Prefabs/Achievements/AC" + (index + 1), typeof(BaseAchievement)) as BaseAchievement;
                 if (!seenChallenges.Contains(achievement.name))
                 {
                     RemoteAudioManager.Instance.PlayOK();
@@ -75,8 +75,7 @@ public class ChallengesManager : ManagerSingletone<ChallengesManager>
                 break;
         }
 
-        string numero = number.ToString();
-        numeroChallengeGiocate.text = (numero + "/4");
+        numeroChallengeGiocate.text = number + "/4";
         if (number >= 4 && NetworkManager.Instance.tutorial.Completed) 
         {
             completed.gameObject.SetActive(true);
@@ -100,8 +99,7 @@ public class ChallengesManager : ManagerSingletone<ChallengesManager>
             {
                 // The achievement number comes from the entry's position in enumeration order, not
                 // from its key, so a true third entry loads AC3.
-                int js = index;
-                BaseAchievement achievement = Resources.Load("Animations/Prefabs/Achievements/AC" + (js + 1), typeof(BaseAchievement)) as BaseAchievement;
+                BaseAchievement achievement = Resources.Load("Animations/Prefabs/Achievements/AC" + (index + 1), typeof(BaseAchievement)) as BaseAchievement;
                 if (!seenChallenges.Contains(achievement.name))
                 {
                     RemoteAudioManager.Instance.PlayOK();

@@ -75,7 +75,6 @@ public class CrowdManager : ManagerSingletone<CrowdManager>
         // returns 30. Exactly 20 falls through to 20.
         double prenderpercorso = (100 / distance) * splinerest.result.percent;
         Debug.Log("prenderpercorso " + prenderpercorso);
-        int returnVal = 20;
         if (prenderpercorso > 20 & prenderpercorso < 40)
         {
 
@@ -86,7 +85,7 @@ public class CrowdManager : ManagerSingletone<CrowdManager>
         {
             return 40;
         }
-        return returnVal;
+        return 20;
 
     }
 }

@@ -168,7 +168,7 @@ public class LevelManager : MonoBehaviour {
         }
 
         expPrevLevel = prevExp;
-        expToNextLevel = expPrevLevel + (Mathf.FloorToInt(EXP_BASE * Mathf.Pow(EXP_INCREASE_COEFF, level - 1) / 100)) * PRICE_BASE;
+        expToNextLevel = expPrevLevel + (Mathf.FloorToInt(EXP_BASE * Mathf.Pow(EXP_INCREASE_COEFF, level - 1) / PRICE_BASE)) * PRICE_BASE;
         Completition = (float)(experience - expPrevLevel) / (expToNextLevel - expPrevLevel);
     }
 

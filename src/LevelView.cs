@@ -102,7 +102,6 @@ public class LevelView : MonoBehaviour {
 		finishPanel.SetActive(true);
 
 		string plus = string.Empty;
-		string text = string.Empty;
 		
         for (int i = 0; i < p; i++) {
             scoreLabels[i].gameObject.SetActive(true);
@@ -116,8 +115,7 @@ public class LevelView : MonoBehaviour {
 			if(points[i] > 0) 
 	            yield return StartCoroutine(GUIAnimator.Counter(scores[i], plus, points[i], 0.8f));
 			else {
-				text = plus + "0";
-                scores[i].text = text;
+                scores[i].text = plus + "0";
             }
         }
 
@@ -231,7 +229,7 @@ public class LevelView : MonoBehaviour {
 		currentLvl = 1;
 		currentExp = 0;
 		currentCompl = 0;
-		currentNextExp = 800;
+		currentNextExp = LevelManager.EXP_BASE;
 
 		SetBarFillAmount(currentCompl);
 
@@ -258,7 +256,7 @@ public class LevelView : MonoBehaviour {
 		}
 
 		if(!isMenuTab) {
-			if(lvl < 20) {
+			if(lvl < LevelManager.MAX_LEVEL) {
 				nextLevel.text = "" + (lvl + 1);
 				levelLabel.text = "LIVELLO SUCCESSIVO";
 			} else {
@@ -286,7 +284,7 @@ public class LevelView : MonoBehaviour {
 			priceTag.SetActive(true);
 			price.StartCoroutine(GUIAnimator.Counter(price, string.Empty, prc, 1f));
 		}
-        if (Debug.isDebugBuild == true)
+        if (Debug.isDebugBuild)
         {
             newGame.interactable = true;
         }

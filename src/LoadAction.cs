@@ -11,8 +11,7 @@ public class LoadAction : MonoBehaviour
     public ActionLoad action;
     void Awake()
     {
-        ActionLoad act = action;
-        switch (act)
+        switch (action)
         {
             case ActionLoad.DestroyOnStart:
                 Destroy(gameObject);

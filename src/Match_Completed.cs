@@ -71,7 +71,7 @@ public class Match_Completed : MonoBehaviour
             SetScoreBar(c.rival_leaderboard, c.challenger_leaderboard);
         }
 
-        win1.SetActive((ChallengeController.IAmWinner(c)));
+        win1.SetActive(ChallengeController.IAmWinner(c));
         win2.SetActive(ChallengeController.IAmChallenger(c) ? ChallengeController.winnerIsRival(c) : ChallengeController.winnerIsChallenger(c));
     }
 

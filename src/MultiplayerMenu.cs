@@ -80,19 +80,19 @@ public class MultiplayerMenu : MonoBehaviour {
         {
             Debug.Log(www.error);
             Debug.Log(www.downloadHandler.text);
-            PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson<Challenge>(localChallenge));
+            PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson(localChallenge));
         }
         else
         {
             if (localChallenge.Length > 0)
             {
-                Array.Resize<Challenge>(ref localChallenge, localChallenge.Length - 1);
-                PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson<Challenge>(localChallenge));
+                Array.Resize(ref localChallenge, localChallenge.Length - 1);
+                PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson(localChallenge));
                 LoadLastChallengeToServer();
             }
             else
             {
-               PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson<Challenge>(localChallenge));
+               PlayerPrefs.SetString("LocalChallenge", JsonHelper.ToJson(localChallenge));
             }
         }
     }
@@ -193,7 +193,7 @@ public class MultiplayerMenu : MonoBehaviour {
         AlertManager.instance.ShowLoading();
         Dictionary<string, string> data = new Dictionary<string, string>();
 
-        int unixTimestampInSeconds = int.Parse(((System.DateTime.Now.Ticks - new System.DateTime(1970, 1, 1).Ticks) / System.TimeSpan.TicksPerSecond).ToString());
+        int unixTimestampInSeconds = (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
 
         data.Add("seed", unixTimestampInSeconds.ToString());
         ServerAPI.instance.Post("challenges", data, true, CreateMatch_CallBack);

@@ -31,7 +31,7 @@ public class SceneController : MonoBehaviour
         matchType = _matchType;
         switch (_matchType) {
 			case MatchType.Normal:
-            seed = (int)((DateTime.Now.Ticks - 621355968000000000) / 10000000);
+            seed = (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
             UnityEngine.Random.InitState(seed.Value);
             break;
             case MatchType.Multiplayer_first:
@@ -49,11 +49,11 @@ public class SceneController : MonoBehaviour
             UnityEngine.Random.InitState(seed.Value);
             break;
         case MatchType.No_intro:
-                seed = (int)((DateTime.Now.Ticks - 621355968000000000) / 10000000);
+                seed = (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
                 UnityEngine.Random.InitState(seed.Value);
                 break;
         case MatchType.MultiplayerHome:
-				seed = (int)((DateTime.Now.Ticks - 621355968000000000) / 10000000);
+				seed = (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
             UnityEngine.Random.InitState(seed.Value);
             break;
         }
@@ -64,7 +64,7 @@ public class SceneController : MonoBehaviour
 	{
 		SceneToLoad = scene;
         matchType = MatchType.Normal;
-        seed = (int)((DateTime.Now.Ticks - 621355968000000000) / 10000000);
+        seed = (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
         UnityEngine.Random.InitState(seed.Value);
 		SceneManager.LoadScene("Loading");
 	}

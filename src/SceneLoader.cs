@@ -27,7 +27,7 @@ public class SceneLoader : MonoBehaviour
 		while (!ao.isDone && time < 3f)
 		{
 			time += Time.deltaTime;
-			yield return  new UnityEngine.WaitForEndOfFrame();
+			yield return  new WaitForEndOfFrame();
 		}
 
 		ao.allowSceneActivation = true;

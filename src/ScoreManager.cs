@@ -26,8 +26,7 @@ public class ScoreManager : MonoBehaviour
 
 	void Start ()
 	{
-        score = 0;
-        int.TryParse(((int)CoinManager.instance.player.transform.position.z).ToString(),out score);
+        score = (int)CoinManager.instance.player.transform.position.z;
         coinCollected = CoinManager.instance.coinCollected;
 
         switch (SceneController.instance.matchType) {
@@ -176,8 +175,7 @@ public class ScoreManager : MonoBehaviour
 			newLocalArray = new Challenge[localArray.Length + 1];
 			System.Array.Copy(localArray, newLocalArray, localArray.Length);
 		}
-		Challenge c;
-		c = new Challenge();
+		Challenge c = new Challenge();
 		c.id = SceneController.instance.id_match.Value;
 		c.challenger_score = score;
 		newLocalArray[newLocalArray.Length - 1] = c;

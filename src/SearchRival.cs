@@ -27,7 +27,7 @@ public class SearchRival : MonoBehaviour
 			matchUI.gameObject.SetActive (false);
 			loading.gameObject.SetActive (true);
 			var _params = new Dictionary<string, string> ();
-			int seed = (int)((DateTime.Now.Ticks - 621355968000000000) / 10000000);
+			int seed = (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
 			_params.Add ("seed", seed.ToString());
 			ServerAPI.instance.Post ("challenges", _params, true, CallBack_MatchCreated);
 		}

@@ -33,9 +33,9 @@ public class SettingsMenu : MonoBehaviour
 
     void OnEnable()
     {
-        bgVolume = (PlayerPrefs.GetFloat("BgVolume", 0) == 0) ? true : false;
-        fxVolume = (PlayerPrefs.GetFloat("FxVolume", 0) == 0) ? true : false;
-        NotificationToggle.isOn = PlayerPrefs.GetInt("Notification", 0) == 1 ? true : false;
+        bgVolume = PlayerPrefs.GetFloat("BgVolume", 0) == 0;
+        fxVolume = PlayerPrefs.GetFloat("FxVolume", 0) == 0;
+        NotificationToggle.isOn = PlayerPrefs.GetInt("Notification", 0) == 1;
 
 
         SetUIVolumeBg();

@@ -140,14 +140,14 @@ public class TutorialManager : MonoBehaviour {
         tutorialPanels[tutorial].SetActive(false);
         // Clamped to at most the array length, so ShowTutorial then wraps an index that ran past
         // the end back to zero.
-        tutorial = Com.MidaTo.Math.MathBang.Clamp(++tutorial, 0, tutorialPanels.Length);
+        tutorial = MathBang.Clamp(++tutorial, 0, tutorialPanels.Length);
         ShowTutorial();
     }
 
     public void ClosePressureTutorial()
     {
         tutorialPanels[tutorial].SetActive(false);
-        tutorial = Com.MidaTo.Math.MathBang.Clamp(++tutorial, 0, tutorialPanels.Length);
+        tutorial = MathBang.Clamp(++tutorial, 0, tutorialPanels.Length);
         // Cleared before the next panel shows so that PauseTutorial and ResumeTutorial no longer
         // treat it as the pressure exercise.
         pressureTutorial = false;
@@ -170,7 +170,7 @@ public class TutorialManager : MonoBehaviour {
         yield return new WaitForSeconds(0.4f);
         successText.gameObject.SetActive(false);
         tutorialPanels[tutorial].SetActive(false);
-        tutorial = Com.MidaTo.Math.MathBang.Clamp(++tutorial, 0, tutorialPanels.Length);
+        tutorial = MathBang.Clamp(++tutorial, 0, tutorialPanels.Length);
         ShowTutorial();
     }
 

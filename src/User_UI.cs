@@ -28,7 +28,7 @@ public class User_UI : MonoBehaviour
     public void CreateMatch(int rival_id)
     {
         Dictionary<string, string> d = new Dictionary<string, string>();
-        int seed = int.Parse(((DateTime.Now.Ticks - new DateTime(1970, 1, 1).Ticks) / 10000000).ToString());
+        int seed = (int)((DateTime.Now.Ticks - DateTime.UnixEpoch.Ticks) / TimeSpan.TicksPerSecond);
         d.Add("seed", seed.ToString());
         d.Add("rival_id", rival_id.ToString());
 

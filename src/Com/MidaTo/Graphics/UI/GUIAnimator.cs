@@ -678,16 +678,11 @@ namespace Com.MidaTo.Graphics.UI
 
         public static IEnumerator Counter(Text text, string label, int value, float time)
         {
-            int c = 0;
-            string txt = string.Empty;
             float t = 0f;
 
             while (t < 1f)
             {
-                txt = label;
-                c = Mathf.CeilToInt(MathBang.Lerp(0, value, t));
-                txt += c;
-                text.text = txt;
+                text.text = label + Mathf.CeilToInt(MathBang.Lerp(0, value, t));
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
@@ -697,16 +692,11 @@ namespace Com.MidaTo.Graphics.UI
 
         public static IEnumerator Counter(Text text, string label, int start, int value, float time)
         {
-            int c = 0;
-            string txt = string.Empty;
             float t = 0f;
 
             while (t < 1f)
             {
-                txt = label;
-                c = Mathf.CeilToInt(MathBang.Lerp(start, value, t));
-                txt += c;
-                text.text = txt;
+                text.text = label + Mathf.CeilToInt(MathBang.Lerp(start, value, t));
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
@@ -716,16 +706,11 @@ namespace Com.MidaTo.Graphics.UI
 
         public static IEnumerator Counter(Text text, string label, float value, float time)
         {
-            int c = 0;
-            string txt = string.Empty;
             float t = 0f;
 
             while (t < 1f)
             {
-                txt = label;
-                c = Mathf.CeilToInt(MathBang.Lerp(0f, value, t));
-                txt += c;
-                text.text = txt;
+                text.text = label + Mathf.CeilToInt(MathBang.Lerp(0f, value, t));
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
@@ -735,16 +720,11 @@ namespace Com.MidaTo.Graphics.UI
 
         public static IEnumerator Counter(Text text, string label, float start, float value, float time)
         {
-            int c = 0;
-            string txt = string.Empty;
             float t = 0f;
 
             while (t < 1f)
             {
-                txt = label;
-                c = Mathf.CeilToInt(MathBang.Lerp(start, value, t));
-                txt += c;
-                text.text = txt;
+                text.text = label + Mathf.CeilToInt(MathBang.Lerp(start, value, t));
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
@@ -754,17 +734,12 @@ namespace Com.MidaTo.Graphics.UI
 
         public static IEnumerator CounterFormat(Text text, string format, int start, int value, float time)
         {
-            int c = 0;
-            string txt = string.Empty;
             float t = 0f;
-            float length = time;
 
             while (t < 1f)
             {
-                c = Mathf.CeilToInt(MathBang.Lerp(start, value, t));
-                txt = string.Format(format, c);
-                text.text = txt;
-                t += Time.deltaTime / length;
+                text.text = string.Format(format, Mathf.CeilToInt(MathBang.Lerp(start, value, t)));
+                t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
 
@@ -773,15 +748,11 @@ namespace Com.MidaTo.Graphics.UI
 
         public static IEnumerator CounterFormat(Text text, string format, float start, float value, float time)
         {
-            int c = 0;
-            string txt = string.Empty;
             float t = 0f;
 
             while (t < 1f)
             {
-                c = Mathf.CeilToInt(MathBang.Lerp(start, value, t));
-                txt = string.Format(format, c);
-                text.text = txt;
+                text.text = string.Format(format, Mathf.CeilToInt(MathBang.Lerp(start, value, t)));
                 t += Time.deltaTime / time;
                 yield return new WaitForEndOfFrame();
             }
