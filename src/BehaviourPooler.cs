@@ -17,7 +17,7 @@ public class BehaviourPooler<T> : Pooler where T : MonoBehaviour
 
 		this.prefab = prefab;
 
-		_realeaseMemory = false;
+		_releaseMemory = false;
 
 		this.initializer = initializer;
 
@@ -94,7 +94,7 @@ public class BehaviourPooler<T> : Pooler where T : MonoBehaviour
 
 		enabledList.Remove(t);
 
-		if(_realeaseMemory && AboveLimit())
+		if(_releaseMemory && AboveLimit())
 		{
 			GameObject.Destroy(gObj);
 		}

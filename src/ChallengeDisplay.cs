@@ -134,8 +134,8 @@ public class ChallengeDisplay : MonoBehaviour
         }
         // With whoiam 1 the rival's avatar is shown, otherwise the challenger's. A null avatar
         // leaves the icon unchanged.
-        string cmp = challenge.whoiam == 1 ? challenge.rival.avatar : challenge.challenger.avatar;
-        if (cmp != null)
+        string opponentAvatar = challenge.whoiam == 1 ? challenge.rival.avatar : challenge.challenger.avatar;
+        if (opponentAvatar != null)
         {
             // The rival path has no fallback, so an unknown name keeps the previous sprite, while
             // the challenger path ends in capoufficio for anything unmatched.
@@ -181,14 +181,14 @@ public class ChallengeDisplay : MonoBehaviour
         leaderboardRank.gameObject.SetActive(false);
         // Picks the opponent's value: the rival's when the user is the challenger, otherwise
         // the challenger's.
-        int leaderboardId = challenge.challenger_id == NetworkManager.User.id ? challenge.rival_leaderboard : challenge.challenger_leaderboard;
-        leaderboardRankText.text = "#" + leaderboardId.ToString();
+        int opponentLeaderboard = challenge.challenger_id == NetworkManager.User.id ? challenge.rival_leaderboard : challenge.challenger_leaderboard;
+        leaderboardRankText.text = "#" + opponentLeaderboard.ToString();
 
         if (finished)
-            leaderboardRank.text = "" + leaderboardId.ToString();
+            leaderboardRank.text = "" + opponentLeaderboard.ToString();
         else
         {
-            int entry = FindEntryBinarySearch(Leaderboard.leaderboard, (leaderboardId));
+            int entry = FindEntryBinarySearch(Leaderboard.leaderboard, (opponentLeaderboard));
 
             if (entry != -1)
             {

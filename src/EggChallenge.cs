@@ -248,9 +248,9 @@ public class EggChallenge : TimedChallenge {
 	public Vector3 ClampInputScreenPoint(Vector3 pos) {
 		Vector3 clampedPos = pos - screenOrigin;
 
-		float extraxMagOffset = 0.2f * inputScale;
-		if (clampedPos.y > - extraxMagOffset) {
-			clampedPos -= Vector3.up * (clampedPos.y + extraxMagOffset);
+		float extraMagOffset = 0.2f * inputScale;
+		if (clampedPos.y > - extraMagOffset) {
+			clampedPos -= Vector3.up * (clampedPos.y + extraMagOffset);
 		}
 
 		float clampMag = MathBang.Clamp(clampedPos.magnitude, 0f, inputScale);

@@ -95,14 +95,14 @@ public class Intro : MonoBehaviour
             playerScript.canControl = (PlayerPrefs.GetInt("Tutorial", 0) == 1);
             followCamera.onlyZfollow = false;
             inGame_Panel.SetActive(true);
-            DestryGameObject();
+            DestroyGameObject();
             // Deactivating runs OnDisable, which destroys this object, so this hand-off happens
             // once.
             gameObject.SetActive(false);
         }
     }
 
-    public void DestryGameObject()
+    public void DestroyGameObject()
     {
         for (int i = 0; i < gOtoDestroy.Length; i++)
         {

@@ -31,11 +31,11 @@ public class MultiplayerMenu : MonoBehaviour {
         }
         else
         {
-            string tmp = PlayerPrefs.GetString("LocalChallenge", null);
+            string json = PlayerPrefs.GetString("LocalChallenge", null);
 
-            if (!tmp.Equals(string.Empty))
+            if (!json.Equals(string.Empty))
             {
-                localChallenge = JsonHelper.FromJson<Challenge>(tmp);
+                localChallenge = JsonHelper.FromJson<Challenge>(json);
                 LoadLastChallengeToServer();
             }
             if (closedPanelActive)
@@ -123,21 +123,21 @@ public class MultiplayerMenu : MonoBehaviour {
         }
         else
         {
-            string tmp = "{\"Items\":" + www.downloadHandler.text + "}";
-            Challenge[] item = JsonHelper.FromJson<Challenge>(tmp);
+            string json = "{\"Items\":" + www.downloadHandler.text + "}";
+            Challenge[] challenges = JsonHelper.FromJson<Challenge>(json);
 
             for (int i = 0; i < 10; i++)
             {
-                if (i < item.Length)
+                if (i < challenges.Length)
                 {
-                    matchClosed[i].SetMatch(item[i]);
+                    matchClosed[i].SetMatch(challenges[i]);
                     matchClosed[i].gameObject.SetActive(true);
                 }
                 else
                     matchClosed[i].gameObject.SetActive(false);
             }
 
-            if (item.Length > 0)
+            if (challenges.Length > 0)
                 noMatchClosed.SetActive(false);
             else
                 noMatchClosed.SetActive(true);
@@ -160,14 +160,14 @@ public class MultiplayerMenu : MonoBehaviour {
         }
         else
         {
-            string tmp = "{\"Items\":" + www.downloadHandler.text + "}";
-            Challenge[] item = JsonHelper.FromJson<Challenge>(tmp);
+            string json = "{\"Items\":" + www.downloadHandler.text + "}";
+            Challenge[] challenges = JsonHelper.FromJson<Challenge>(json);
             Debug.Log(www.downloadHandler.text);
 
-            int n = item.Length;
+            int n = challenges.Length;
 
 			//NO MATCH OBJECT
-            if (item.Length > 0)
+            if (challenges.Length > 0)
                 noMatchSent.SetActive(false);
             else
                 noMatchSent.SetActive(true);
@@ -176,7 +176,7 @@ public class MultiplayerMenu : MonoBehaviour {
             {
                 if (i < n)
                 {
-                    matchPending[i].SetMatch(item[i]);
+                    matchPending[i].SetMatch(challenges[i]);
                 }
 
                 matchPending[i].gameObject.SetActive(i < n);

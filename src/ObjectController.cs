@@ -11,7 +11,7 @@ public class ObjectController : MonoBehaviour
 
     private int[] indexPoolChild;
     bool isBathroom;
-    private bool fistStart = true;
+    private bool firstStart = true;
 
 
     private void Awake()
@@ -64,9 +64,9 @@ public class ObjectController : MonoBehaviour
 
     void OnEnable()
     {
-        if(fistStart)
+        if(firstStart)
         {
-            fistStart = false;
+            firstStart = false;
             return;
         }
 

@@ -57,7 +57,7 @@ public class Player : MonoBehaviour {
 	/// </summary>
 	private int id_tween_leaping = -1;
 
-	Touch t2;
+	Touch touch;
 	Vector3 extraGravityForce;
 	
 	public GameObject[] esclamazioni;
@@ -181,19 +181,19 @@ public class Player : MonoBehaviour {
 	public void DetectSwipe(){
 		if(Input.touches.Length > 0)
 		{	
-			t2 = Input.GetTouch(0);
-			if(t2.phase == TouchPhase.Began)
+			touch = Input.GetTouch(0);
+			if(touch.phase == TouchPhase.Began)
 			{
 				//Save began touch 2d point
-				firstPressPos = new Vector2(t2.position.x,t2.position.y);
+				firstPressPos = new Vector2(touch.position.x,touch.position.y);
 				touched = true;
 			}
 			// The swipe acts on Moved rather than Ended, so it fires mid-drag once it passes
 			// minSwipeLength. Clearing touched then ignores the rest of that drag.
-			if(t2.phase == TouchPhase.Moved && touched)
+			if(touch.phase == TouchPhase.Moved && touched)
 			{
 				//Save current touch 2d point
-				secondPressPos = new Vector2(t2.position.x,t2.position.y);
+				secondPressPos = new Vector2(touch.position.x,touch.position.y);
 				
 				//Create vector from the two points
 				currentSwipe = new Vector3(secondPressPos.x - firstPressPos.x, secondPressPos.y - firstPressPos.y);

@@ -14,7 +14,7 @@ public class Pooler
 	protected int minPool;
 	protected int maxPool;
 	
-	protected bool _realeaseMemory;
+	protected bool _releaseMemory;
 
 	protected Initializer initializer;
 
@@ -31,7 +31,7 @@ public class Pooler
 
 		this.prefab = prefab;
 
-		_realeaseMemory = false;
+		_releaseMemory = false;
 
 		this.initializer = initializer;
 
@@ -45,8 +45,8 @@ public class Pooler
 
 	public bool ReleaseMemory
 	{
-		get{ return _realeaseMemory;}
-		set{ _realeaseMemory = value;}
+		get{ return _releaseMemory;}
+		set{ _releaseMemory = value;}
 	}
 
 	public GameObject GetNext()
@@ -114,7 +114,7 @@ public class Pooler
 	{
 		enabledList.Remove(gObj);
 
-		if(_realeaseMemory && AboveLimit())
+		if(_releaseMemory && AboveLimit())
 		{
 			GameObject.Destroy(gObj);
 		}

@@ -60,11 +60,11 @@ public class Principal : MonoBehaviour {
                 else
                     target = Vector3.left * 3;
                 
-                Vector3 temp = transform.position + target;
+                Vector3 hiddenPos = transform.position + target;
 
                 float t = 0.0f;
                 while (t < 1) {
-                    transform.position = Vector3.Lerp(transform.position, temp, t);
+                    transform.position = Vector3.Lerp(transform.position, hiddenPos, t);
                     t += Time.deltaTime;
                     yield return new WaitForEndOfFrame();
                 }

@@ -14,12 +14,12 @@ public class ScrollSelected : MonoBehaviour
     {
         get
         {            
-            int tmp = GetComponent< ToggleGroupOpenClose>().ToggleOpen();
-            if (tmp < NetworkManager.Instance.purchases.Count - 1)
+            int selected = GetComponent< ToggleGroupOpenClose>().ToggleOpen();
+            if (selected < NetworkManager.Instance.purchases.Count - 1)
             {
-                tmp += 1;
+                selected += 1;
             }
-            return tmp;
+            return selected;
         }
     }
 

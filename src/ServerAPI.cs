@@ -80,10 +80,10 @@ public class ServerAPI : MonoBehaviour
         StartCoroutine(_Get(url, token, callBack));
     }
 
-    IEnumerator _Get(string state, bool token, System.Action<UnityWebRequest> callBack = null)
+    IEnumerator _Get(string url, bool token, System.Action<UnityWebRequest> callBack = null)
     {
         string tokenStr = PlayerPrefs.GetString("Token");
-        using (UnityWebRequest www = UnityWebRequest.Get(server_Link + "/" + state))
+        using (UnityWebRequest www = UnityWebRequest.Get(server_Link + "/" + url))
         {
             www.timeout = 5;
             www.SetRequestHeader("Api-Token", tokenStr);

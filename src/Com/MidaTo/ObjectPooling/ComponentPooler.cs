@@ -17,7 +17,7 @@ namespace Com.MidaTo.ObjectPooling
             this.minPool = minPool;
             this.maxPool = maxPool;
             this.prefab = prefab;
-            _realeaseMemory = false;
+            _releaseMemory = false;
             this.initializer = initializer;
 
             for (int i = 0; i < minPool; i++)
@@ -89,7 +89,7 @@ namespace Com.MidaTo.ObjectPooling
             T comp = gObj.GetComponent<T>();
 
             enabledList.Remove(comp);
-            if (base._realeaseMemory && AboveLimit())
+            if (base._releaseMemory && AboveLimit())
             {
                 Object.Destroy(gObj);
             }

@@ -13,7 +13,7 @@ namespace Com.MidaTo.ObjectPooling
         protected GameObject prefab;
         protected int minPool;
         protected int maxPool;
-        protected bool _realeaseMemory;
+        protected bool _releaseMemory;
         protected Initializer initializer;
         public Pooler() { }
         public Pooler(int minPool, int maxPool, GameObject prefab, Initializer initializer)
@@ -24,7 +24,7 @@ namespace Com.MidaTo.ObjectPooling
             this.minPool = minPool;
             this.maxPool = maxPool;
             this.prefab = prefab;
-            _realeaseMemory = false;
+            _releaseMemory = false;
             this.initializer = initializer;
 
             for (int i = 0; i < minPool; i++)
@@ -39,11 +39,11 @@ namespace Com.MidaTo.ObjectPooling
         {
             get
             {
-                return _realeaseMemory;
+                return _releaseMemory;
             }
             set
             {
-                _realeaseMemory = value;
+                _releaseMemory = value;
             }
         }
 
@@ -110,7 +110,7 @@ namespace Com.MidaTo.ObjectPooling
         public virtual bool DisableObject(GameObject gObj)
         {
             _enabledList.Remove(gObj);
-            if (_realeaseMemory && AboveLimit())
+            if (_releaseMemory && AboveLimit())
             {
                 Object.Destroy(gObj);
             }
