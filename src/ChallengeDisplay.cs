@@ -188,7 +188,7 @@ public class ChallengeDisplay : MonoBehaviour
             leaderboardRank.text = "" + opponentLeaderboard.ToString();
         else
         {
-            int entry = FindEntryBinarySearch(Leaderboard.leaderboard, (opponentLeaderboard));
+            int entry = FindEntryBinarySearch(Leaderboard.leaderboard, opponentLeaderboard);
 
             if (entry != -1)
             {
